@@ -1,0 +1,32 @@
+using System;
+using System.Threading.Tasks;
+using Microsoft.Practices.ServiceLocation;
+using SyraLix.Logic.Contracts;
+using SyraLix.Logic.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SyraLix.Cross.Pages
+{
+    public partial class ConfirmationOrderPage : ContentPage
+    {
+        private INavigationService navigationService;
+
+        public ConfirmationOrderPage()
+        {
+            InitializeComponent();
+            // Resolved from the shared container, so this is the same navigation service the rest
+            // of the app uses.
+            navigationService = ServiceLocator.Current.GetInstance<INavigationService>();
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            // The confirmation stays visible for five seconds before returning to Start, each time
+            // the page appears.
+            await Task.Delay(5000);
+            navigationService.NavigateTo("Start");
+        }
+    }
+}

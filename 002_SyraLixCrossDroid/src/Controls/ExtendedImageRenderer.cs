@@ -1,0 +1,79 @@
+using System.ComponentModel;
+using Android.Graphics;
+using SyraLix.Cross.Controls;
+using Xamarin.Forms.Platform.Android;
+using Xamarin.Forms;
+
+namespace SyraLix.Cross.Droid.Controls
+{
+    public class ExtendedImageRenderer : ImageRenderer
+    {
+        private com.refractored.monodroidtoolkit.imageloader.ImageLoader _imageLoader;
+
+        public ExtendedImageRenderer()
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Image> e)
+        {
+            base.OnElementChanged(e);
+
+            if (e.NewElement != null)
+            {
+                // The shared loader is fetched only here; later URL changes reuse it.
+                SetImageUrl(true);
+            }
+
+            SetImageColor();
+        }
+
+        private void SetImageUrl(bool start)
+        {
+            var newImage = (ExtendedImage)Element;
+
+            if (newImage != null && Control != null && !string.IsNullOrEmpty(newImage.ImageUrl))
+            {
+                if (start)
+                {
+                    _imageLoader = ImageLoaderCache.GetImageLoader(this);
+                }
+                // A null loader or an empty URL leaves the current image as it is.
+                if (_imageLoader != null)
+                {
+                    _imageLoader.DisplayImage(newImage.ImageUrl, Control, -1);
+                }
+            }
+        }
+
+        private void SetImageColor()
+        {
+            if (this.Element != null && this.Control != null)
+            {
+                var baseElement = (ExtendedImage)this.Element;
+
+                // Color.Default applies no filter and leaves any filter set earlier on the
+                // control.
+                if (baseElement.ImageColor != Xamarin.Forms.Color.Default)
+                {
+                    // SrcAtop tints only the image's opaque pixels.
+                    this.Control.SetColorFilter(baseElement.ImageColor.ToAndroid(), PorterDuff.Mode.SrcAtop);
+                }
+            }
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ExtendedImage.ImageColorProperty.PropertyName)
+            {
+                SetImageColor();
+            }
+
+            if (e.PropertyName == ExtendedImage.ImageUrlProperty.PropertyName)
+            {
+                // Passing false fetches no loader, so the new URL shows only if a loader was
+                // obtained when the element attached.
+                SetImageUrl(false);
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using Xamarin.Forms.Platform.Android;
+using Xamarin.Forms;
+using SyraLix.Cross.Controls;
+
+namespace SyraLix.Cross.Droid.Controls
+{
+    public class ExtendedSwitchRenderer : SwitchRenderer
+    {
+        public ExtendedSwitchRenderer()
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Switch> e)
+        {
+            base.OnElementChanged(e);
+
+            var baseElement = (ExtendedSwitch)Element;
+
+            if (baseElement != null && Control != null)
+            {
+                // Null or empty texts keep the native defaults. Both texts are read only when the
+                // element attaches, not on later changes.
+                if (!string.IsNullOrEmpty(baseElement.TextOff))
+                {
+                    this.Control.TextOff = baseElement.TextOff;
+
+                }
+                if (!string.IsNullOrEmpty(baseElement.TextOn))
+                {
+                    this.Control.TextOn = baseElement.TextOn;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SyraLix.Logic.Contracts
+{
+    /// <summary>
+    /// Device information per platform.
+    /// </summary>
+    public interface IDeviceService
+    {
+        int CurrentVersion();
+    }
+}

@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using SyraLix.Logic.Contracts;
+using System.Net.Http;
+using System.Text;
+using System.Net.Http.Headers;
+using Newtonsoft.Json;
+
+namespace SyraLix.Logic.Services
+{
+    /// <summary>
+    /// Each method builds its own HttpClient, so headers added to DefaultRequestHeaders apply only
+    /// to that one call and never leak into another request.
+    /// </summary>
+    public class HttpClientService : IHttpClientService
+    {
+        public HttpClientService(){}
+		
+		/// <summary>
+		/// Apis the post async.
+		/// </summary>
+		/// <returns>The post async.</returns>
+		/// <param name="securityKey">Security key.</param>
+		/// <param name="serviceUrl">Service URL.</param>
+		/// <param name="request">Request.</param>
+		/// <typeparam name="TRequest">The 1st type parameter.</typeparam>
+        public async Task<HttpResponseMessage> PostAsync<TRequest>(string securityKey, string serviceUrl,
+         TRequest request)
+        {
+            var httpClient = new HttpClient();
+            // The key travels as a "secret-key" header on every request sent by this client;
+            // DefaultRequestHeaders.Add throws if the value fails header validation.
+            httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
+
+            // The body is always JSON-serialized with UTF-8 and an "application/json" content
+            // type, whatever TRequest is.
+            var response = await httpClient.PostAsync(serviceUrl, new StringContent(
+                               JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
+
+            return response;
+        }
+		
+		/// <summary>
+		/// Posts the async.
+		/// </summary>
+		/// <returns>The async.</returns>
+		/// <param name="serviceUrl">Service URL.</param>
+		/// <param name="request">Request.</param>
+		/// <param name="headers">Headers.</param>
+		/// <param name="isStringContent">If set to <c>true</c> is string content.</param>
+		/// <param name="mediaType">Media type.</param>
+		/// <typeparam name="TRequest">The 1st type parameter.</typeparam>
+        public async Task<HttpResponseMessage> PostAsync<TRequest>(string serviceUrl, TRequest request, Dictionary<string, string> headers = null, bool isStringContent = false,
+                                                          string mediaType = "application/json")
+        {
+            HttpResponseMessage result = null;
+            // In string mode the request is sent as is, and any headers passed in are not added to
+            // the client.
+            if (isStringContent)
+            {
+                // The double cast requires TRequest to be a string at runtime; any other type
+                // throws InvalidCastException here.
+                var content = new StringContent((string)(object)request, Encoding.UTF8, mediaType);
+                result = await new HttpClient().PostAsync(serviceUrl, content);
+            }
+            else
+            {
+                // A null request serializes to the text "null", so the service still receives a
+                // body.
+                var Json = JsonConvert.SerializeObject(request);
+                var content = new StringContent(Json, Encoding.UTF8, mediaType);
+                var client = new HttpClient();
+
+                // Headers are optional; Add throws on a duplicate name or on a name reserved for
+                // content headers such as Content-Type.
+                if (headers != null)
+                    foreach (var h in headers)
+                        client.DefaultRequestHeaders.Add(h.Key, h.Value);
+
+                result = await client.PostAsync(serviceUrl, content);
+            }
+
+            return result;
+        }
+
+		/// <summary>
+		/// Posts the async.
+		/// </summary>
+		/// <returns>The async.</returns>
+		/// <param name="serviceUrl">Service URL.</param>
+		/// <param name="request">Request.</param>
+        public async Task<HttpResponseMessage> PostAsync(string serviceUrl, FormUrlEncodedContent request)
+        {
+            var content = request;
+            // The form content is sent unchanged, so its own content type applies, not JSON.
+            var result = await new HttpClient().PostAsync(serviceUrl, content);
+
+            return result;
+        }
+		
+		/// <summary>
+		/// Apis the put async.
+		/// </summary>
+		/// <returns>The put async.</returns>
+		/// <param name="securityKey">Security key.</param>
+		/// <param name="serviceUrl">Service URL.</param>
+		/// <param name="request">Request.</param>
+		/// <typeparam name="TRequest">The 1st type parameter.</typeparam>
+        public async Task<HttpResponseMessage> PutAsync<TRequest>(string securityKey, string serviceUrl, TRequest request)
+        {
+            var httpClient = new HttpClient();
+            httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
+
+            // Same body rules as the keyed PostAsync: JSON with UTF-8 and an "application/json"
+            // content type.
+            var response = await httpClient.PutAsync(serviceUrl, new StringContent(
+                               JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
+
+            return response;
+
+        }
+		
+		/// <summary>
+		/// Puts the async.
+		/// </summary>
+		/// <returns>The async.</returns>
+		/// <param name="serviceUrl">Service URL.</param>
+		/// <param name="request">Request.</param>
+		/// <param name="headers">Headers.</param>
+		/// <typeparam name="TRequest">The 1st type parameter.</typeparam>
+        public async Task<HttpResponseMessage> PutAsync<TRequest>(string serviceUrl, TRequest request, Dictionary<string,string> headers = null)
+        {
+            var Json = JsonConvert.SerializeObject(request);
+            var content = new StringContent(Json, Encoding.UTF8, "application/json");
+
+			var client = new HttpClient();
+
+			// A null dictionary sends the PUT with only the default headers.
+			if (headers != null)
+				foreach (var h in headers)
+					client.DefaultRequestHeaders.Add(h.Key, h.Value);
+
+			var result = await client.PutAsync(serviceUrl, content);
+
+            return result;
+        }
+
+		/// <summary>
+		/// Apis the get async.
+		/// </summary>
+		/// <returns>The get async.</returns>
+		/// <param name="serviceUrl">Service URL.</param>
+        public async Task<HttpResponseMessage> GetAsync(string serviceUrl)
+        {
+            var httpClient = new HttpClient();
+            // The response is returned whatever its status code, so callers must check
+            // IsSuccessStatusCode themselves.
+            var response = await httpClient.GetAsync(serviceUrl);
+
+            return response;
+        }
+		
+		/// <summary>
+		/// Apis the get async.
+		/// </summary>
+		/// <returns>The get async.</returns>
+		/// <param name="securityKey">Security key.</param>
+		/// <param name="serviceUrl">Service URL.</param>
+        public async Task<HttpResponseMessage> GetAsync(string securityKey, string serviceUrl)
+        {
+            var httpClient = new HttpClient();
+            httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
+
+            var response = await httpClient.GetAsync(serviceUrl);
+
+            return response;
+        }
+		
+		/// <summary>
+		/// Apis the get async.
+		/// </summary>
+		/// <returns>The get async.</returns>
+		/// <param name="serviceUrl">Service URL.</param>
+		/// <param name="headers">Headers.</param>
+        public async Task<HttpResponseMessage> GetAsync(string serviceUrl, Dictionary<string, string> headers = null)
+        {
+            // A call with only a URL binds to the one-argument GetAsync, not to this overload with
+            // a null headers value.
+            var httpClient = new HttpClient();
+
+            if (headers != null)
+                foreach (var h in headers)
+                    httpClient.DefaultRequestHeaders.Add(h.Key, h.Value);
+
+            var response = await httpClient.GetAsync(serviceUrl);
+
+            return response;
+        }
+		
+		/// <summary>
+		/// Delete the specified serviceUrl.
+		/// </summary>
+		/// <param name="serviceUrl">Service URL.</param>
+        public async Task<HttpResponseMessage> DeleteAsync(string securityKey, string serviceUrl)
+        {
+            var httpClient = new HttpClient();
+            httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
+
+            var response = await httpClient.DeleteAsync(serviceUrl);
+            return response;
+        }
+		
+		/// <summary>
+		/// Deletes the async.
+		/// </summary>
+		/// <returns>The async.</returns>
+		/// <param name="serviceUrl">Service URL.</param>
+		/// <param name="request">Request.</param>
+		/// <param name="headers">Headers.</param>
+		/// <typeparam name="TRequest">The 1st type parameter.</typeparam>
+        public async Task<HttpResponseMessage> DeleteAsync<TRequest>(string serviceUrl, TRequest request, Dictionary<string,string> headers = null)
+        {
+			// HttpClient.DeleteAsync takes no body, so an HttpRequestMessage is built by hand to
+			// carry the JSON content.
+			var httpRequest = new HttpRequestMessage(HttpMethod.Delete, serviceUrl)
+			{ 
+				Content = new StringContent(
+					JsonConvert.SerializeObject(request),
+					Encoding.UTF8,
+					"application/json")
+			};
+
+			var client = new HttpClient();
+
+			// Headers go on the client rather than on the request message, and SendAsync merges
+			// them into the outgoing request.
+			if (headers != null)
+				foreach (var h in headers)
+					client.DefaultRequestHeaders.Add (h.Key, h.Value);
+			
+			var result = await client.SendAsync (httpRequest);
+			return result;
+        }
+		
+		/// <summary>
+		/// Deletes the async.
+		/// </summary>
+		/// <returns>The async.</returns>
+		/// <param name="serviceUrl">Service URL.</param>
+		/// <param name="headers">Headers.</param>
+        public async Task<HttpResponseMessage> DeleteAsync(string serviceUrl, Dictionary<string, string> headers)
+        {
+			// This request has no body, only the given headers.
+			var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, serviceUrl);
+			var client = new HttpClient();
+
+			// Unlike the other header overloads, headers has no default value here, yet null is
+			// still accepted.
+			if (headers != null)
+				foreach (var h in headers)
+					client.DefaultRequestHeaders.Add (h.Key, h.Value);
+			var result = await client.SendAsync (deleteRequest);
+			return result;
+        }
+		
+		/// <summary>
+		/// Gets the byte array async.
+		/// </summary>
+		/// <returns>The byte array async.</returns>
+		/// <param name="serviceUrl">Service URL.</param>
+        public async Task<byte[]> GetByteArrayAsync(string serviceUrl)
+        {
+            var httpClient = new HttpClient();
+            // Unlike the other methods, this throws HttpRequestException on a non-success status
+            // instead of returning a response.
+            var result = await httpClient.GetByteArrayAsync(serviceUrl);
+            return result;
+        }
+    }
+}

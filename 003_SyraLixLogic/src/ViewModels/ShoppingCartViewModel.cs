@@ -1,0 +1,449 @@
+using GalaSoft.MvvmLight.Command;
+using SyraLix.Logic.Contracts;
+using SyraLix.Logic.Helpers;
+using SyraLix.Logic.Infrastructure;
+using SyraLix.Logic.Models;
+using SyraLix.Logic.Models.Requests;
+using SyraLix.Logic.Models.Responses;
+using Microsoft.Practices.ServiceLocation;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Net.Http;
+using System.Windows.Input;
+namespace SyraLix.Logic.ViewModels
+{
+    /// <summary>
+    /// Cart state shared by the store screens; product, favourite and catalogue items mirror its
+    /// contents through Refresh(productId), so every change to Products must end with a Refresh
+    /// call.
+    /// </summary>
+    public class ShoppingCartViewModel : GalaSoft.MvvmLight.ViewModelBase
+    {
+        #region Services
+        private INavigationService navigationService;
+        private IDialogService dialogService;
+        private IProgressDialogService progressDialogService;
+        private ISettingsService settingsService;
+        private IApiService apiService;
+        #endregion
+
+        #region Attributes
+        bool isCouponApplied;
+        private string coupon;
+        /// <summary>
+        /// Cost of the chosen delivery slot, set only by SetDeliveryTime and zeroed by Clear.
+        /// </summary>
+        double deliveryCost;
+        double deliveryDiscount;
+        double orderValueDiscount;
+        #endregion
+        #region Properties
+
+        public ObservableCollection<ProductViewModel> Products
+        {
+            get;
+            set;
+        }
+
+        public DateTime DeliveryDateTime { get; internal set; }
+
+        public DateTime CheckoutDateTime { get; internal set; }
+
+        public int EffortPoints { get; internal set; }
+
+        public bool IsCouponApplied
+        {
+            get { return this.isCouponApplied; }
+            set { Set(ref this.isCouponApplied, value); }
+        }
+        public string Coupon
+        {
+            get { return this.coupon; }
+            set { Set(ref this.coupon, value); }
+        }
+
+        public int ProductsQuantity
+        {
+            // Computed on each read, so views only update when ProductsQuantity is raised by hand.
+            get { return this.Products.Sum(p => p.Quantity); }
+        }
+        public double SubTotal
+        {
+            get { return this.Products.Sum(p => p.SubTotal); }
+        }
+        public double DeliveryCost
+        {
+            // Adds DeliveryDiscount to the raw cost, so callers keep the discount sign such that
+            // the sum gives the reduced cost.
+            get { return this.deliveryCost + this.DeliveryDiscount; }
+        }
+
+        public double DeliveryDiscount
+        {
+            get
+            {
+                return this.deliveryDiscount;
+            }
+            set
+            {
+                Set(ref this.deliveryDiscount, value);
+                // DeliveryCost has no backing field of its own, so it is raised here for bindings
+                // to follow.
+                RaisePropertyChanged("DeliveryCost");
+            }
+        }
+
+        public double OrderValueDiscount
+        {
+            get
+            {
+                return this.orderValueDiscount;
+            }
+            set
+            {
+                Set(ref this.orderValueDiscount, value);
+                RaisePropertyChanged("DeliveryCost");
+            }
+        }
+
+        public double Discounts
+        {
+            // Sum of product coupon discounts, delivery discount and order-value discount; Total
+            // adds this value rather than subtracting it.
+            get { return this.Products.Sum(p => p.Discount) + this.DeliveryDiscount + this.OrderValueDiscount; }
+        }
+        public double Total
+        {
+            get
+            {
+                // An empty or zero-priced cart totals 0 even when a delivery cost has been set.
+                if (this.SubTotal != 0)
+                {
+                    if (Discounts != 0)
+                    {
+                        // Uses the raw deliveryCost field, not DeliveryCost, so DeliveryDiscount
+                        // enters only once through Discounts.
+                        return this.SubTotal + this.deliveryCost + this.Discounts;
+                    }
+                    else
+                    {
+                        return this.SubTotal + this.deliveryCost;
+                    }
+                }
+                else
+                {
+                    return 0;
+                }
+            }
+        }
+        #endregion
+        #region Constructors
+        public ShoppingCartViewModel()
+        {
+            //Inicializar servicios
+            this.navigationService = ServiceLocator.Current.GetInstance<INavigationService>();
+            this.dialogService = ServiceLocator.Current.GetInstance<IDialogService>();
+            this.progressDialogService = ServiceLocator.Current.GetInstance<IProgressDialogService>();
+            this.settingsService = ServiceLocator.Current.GetInstance<ISettingsService>();
+            this.apiService = ServiceLocator.Current.GetInstance<IApiService>();
+
+            //Inicializar propiedades
+            this.Products = new ObservableCollection<ProductViewModel>();
+        }
+
+        #endregion
+        /// <summary>
+        /// Each product's Id is refreshed in turn, which resyncs every catalogue list and raises
+        /// the totals once per product.
+        /// </summary>
+        public void Refresh()
+        {
+            foreach (var p in this.Products)
+            {
+                Refresh(p.Id);
+            }
+        }
+        /// <summary>
+        /// Points every favourite and catalogue item with this Id at the cart copy, or at null once
+        /// it has left the cart, then raises the derived totals.
+        /// </summary>
+        public void Refresh(string productId)
+        {
+            var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
+            var productOnCart = this.Products.Where(p => p.Id == productId).FirstOrDefault();
+            var favoriteProducts = mainViewModel.Favorites.Where(f => f.ProductId == productId);
+            foreach (var favorite in favoriteProducts)
+            {
+                favorite.ProductInCart = productOnCart;
+                if (productOnCart == null)
+                    favorite.IsAddedToCart = false;
+                else
+                    favorite.IsAddedToCart = true;
+            }
+
+            var productCategoriesCatalog = mainViewModel.CategoriesCatalog.Where(p => p.Id == productId);
+            foreach (var ip in productCategoriesCatalog)
+            {
+                ip.ProductInCart = productOnCart;
+                if (productOnCart == null)
+                    ip.IsAddedToCart = false;
+                else
+                    ip.IsAddedToCart = true;
+            }
+
+            var productSubCategories = mainViewModel.SubcategoriesCatalog.Where(p => p.Id == productId);
+            foreach (var ip in productSubCategories)
+            {
+                ip.ProductInCart = productOnCart;
+                if (productOnCart == null)
+                    ip.IsAddedToCart = false;
+                else
+                    ip.IsAddedToCart = true;
+            }
+
+            var productSubCategory = mainViewModel.SubcategoryCatalog.Where(p => p.Id == productId);
+            foreach (var ip in productSubCategory)
+            {
+                ip.ProductInCart = productOnCart;
+                if (productOnCart == null)
+                    ip.IsAddedToCart = false;
+                else
+                    ip.IsAddedToCart = true;
+            }
+
+            this.RaisePropertyChanged("ProductsQuantity");
+            this.RaisePropertyChanged("Discounts");
+            this.RaisePropertyChanged("SubTotal");
+            this.RaisePropertyChanged("Total");
+        }
+
+
+        public void AddFavoriteProduct(string productId)
+        {
+            var product = this.Products.Where(p => p.Id.Equals(productId))
+                    .FirstOrDefault();
+            if (product == null)
+            {
+                product.IsAddedToCart = true;
+                this.Products.Add(product);
+            }
+
+            this.Refresh(productId);
+        }
+        /// <summary>
+        /// The cart holds a clone, not the caller's instance; the caller gets ProductInCart
+        /// pointing at that clone.
+        /// </summary>
+        public void AddProduct(ProductViewModel product)
+        {
+            product.IsAddedToCart = true;
+            var productInc = this.Products.Where(p => p.Id.Equals(product.Id))
+                    .FirstOrDefault();
+            if (productInc == null)
+            {
+                productInc = ViewModelHelper.Clone(product);
+                productInc.IsAddedToCart = true;
+                product.ProductInCart = productInc;
+                this.Products.Add(productInc);
+            }
+            // The ProductLimit setting caps the quantity per product; at the cap the call leaves
+            // the quantity as it is. A missing setting converts to 0, which blocks every
+            // increment.
+            var productLimit = Convert.ToInt32(settingsService.GetSetting("ProductLimit"));
+            if (productInc.Quantity < productLimit)
+            {
+                productInc.Quantity++;
+            }
+            this.Refresh(product.Id);
+        }
+
+        /// <summary>
+        /// Removes one unit at a time until each product drops to zero and leaves the list, then
+        /// resets coupon and delivery state.
+        /// </summary>
+        public void Clear()
+        {
+            while (this.Products.Count > 0)
+            {
+                RemoveProduct(this.Products[0]);
+            }
+            this.DeliveryDiscount = 0;
+            this.OrderValueDiscount = 0;
+            this.Coupon = string.Empty;
+            this.IsCouponApplied = false;
+            this.deliveryCost = 0;
+        }
+
+        public void RemoveFavoriteProduct(string productId)
+        {
+            var product = this.Products.Where(p => p.Id.Equals(productId))
+                .FirstOrDefault();
+            if (product != null)
+            {
+                product.Quantity--;
+                if (product.Quantity == 0)
+                {
+                    // Unlike RemoveProduct, this path leaves the product detail view and the
+                    // caller's IsAddedToCart untouched.
+                    this.Products.Remove(product);
+                }
+                this.Refresh(productId);
+            }
+        }
+
+        public void RemoveProduct(ProductViewModel product)
+        {
+            //Remueve producto del carrito de compras
+            var productInc = this.Products.Where(p => p.Id.Equals(product.Id))
+                .FirstOrDefault();
+            if (productInc != null)
+            {
+                productInc.Quantity--;
+                if (productInc.Quantity == 0)
+                {
+                    var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
+                    mainViewModel.IsProductDetailVisible = false;
+                    // Only the caller's instance is flagged here; Refresh then updates the
+                    // catalogue copies.
+                    product.IsAddedToCart = false;
+                    this.Products.Remove(productInc);
+                }
+
+                this.Refresh(product.Id);
+            }
+        }
+
+
+        public ICommand ApplyCouponCommand
+        {
+            get { return new RelayCommand(ApplyCoupon); }
+        }
+
+        /// <summary>
+        /// async void, so exceptions from GetPromotion or a null SelectedZone, Category or
+        /// Subcategory are not seen by the command.
+        /// </summary>
+        public async void ApplyCoupon()
+        {
+            //Debe estar autenticado el cliente para enviar el cupón
+            var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
+            if (mainViewModel.Customer == null)
+            {
+                this.dialogService.ShowMessage("Invitado", "Apreciado cliente, debe estar autenticado para poder aplicar el cupón. Por favor, inicie sesión para poder continuar.");
+                return;
+            }
+
+            PromotionRequest request =
+                new PromotionRequest
+                {
+                    Value = this.SubTotal,
+                    Coupon = this.Coupon,
+                    Products = this.Products.Sum(p => p.Quantity),
+                    Cost = mainViewModel.SelectedZone.DeliveryCost,
+                    Category = mainViewModel.Category.Id,
+                    Subcategory = mainViewModel.Subcategory.Id
+                };
+
+
+            PromotionResponse response = await
+                this.apiService.GetPromotion(
+                    this.settingsService.GetSetting("UrlBaseWebAPI"),
+                    this.settingsService.GetSetting("PathUrlPromotion"),
+                    request);
+            
+            if (!response.IsSuccess)
+            {
+                this.dialogService.ShowMessage("Error", response.Message);
+                //No se puede obtener las promociones vigentes en este momento. Por Comunicarse con el Administrador del sistema
+                return;
+            }
+
+            //La promoción existe
+            //Si no hay productos promocionados entonces este debe estar en cero
+            this.RemoveCoupon();
+
+            var promotion = response.Promotion;
+            foreach (var product in this.Products)
+            {
+                var pP =
+                    promotion.PromotionProducts
+                    .Where(p => p.ProductId == product.ProductId)
+                    .ToList();
+
+                if (pP.Count > 0)
+                {
+                    // Percent is treated as a fraction: 0.1 on a subtotal of 50 gives a discount
+                    // of 5.
+                    product.CouponDiscount = promotion.Percent * product.SubTotal;
+
+                }
+            }
+
+            if (promotion.PromotionDelivery != null)
+            {
+                // Capped at the current delivery cost, so delivery cannot go below free; with
+                // Percent 0.5, MaxValue 20 and cost 8 the discount is 8.
+                this.DeliveryDiscount = Math.Min(promotion.Percent * promotion.PromotionDelivery.MaxValue, this.deliveryCost);
+            }
+
+            if (promotion.AmountFinal.HasValue)
+            {
+                if (promotion.AmountFinal >= this.SubTotal)
+                {
+                    this.OrderValueDiscount = promotion.Percent * promotion.AmountFinal.Value;
+                }
+                else
+                {
+                    // Divides by Amount, so a null Amount throws and a zero Amount gives infinity.
+                    // Example: Percent 0.1, subtotal 200, Amount 100 gives 20.
+                    this.OrderValueDiscount = promotion.Percent * this.SubTotal * 100 / promotion.Amount.Value;
+                }
+
+            }
+            this.RaisePropertyChanged("ProductsQuantity");
+            this.RaisePropertyChanged("Discounts");
+            this.RaisePropertyChanged("SubTotal");
+            this.RaisePropertyChanged("Total");
+            this.IsCouponApplied = true;
+        }
+
+        internal void SetDeliveryTime(DeliveryTimeViewModel deliveryTime, DeliveryCost deliveryCost)
+        {
+            this.CheckoutDateTime = DateTime.Now;
+            var startingDateTime = deliveryTime.StartingDateTime;
+            // Adds the current clock minute to the slot's start, so the same slot gives different
+            // times depending on when checkout happens.
+            this.DeliveryDateTime = startingDateTime.AddMinutes(DateTime.Now.Minute);
+            this.EffortPoints = deliveryCost.EffortPoints;
+            this.deliveryCost = deliveryCost.Cost;
+        }
+
+        public ICommand RemoveCouponCommand
+        {
+            get { return new RelayCommand(RemoveCoupon); }
+        }
+
+
+        /// <summary>
+        /// Also called from ApplyCoupon before new discounts are written, so it must not touch
+        /// Coupon itself.
+        /// </summary>
+        public void RemoveCoupon()
+        {
+            //Debe retirar las promociones también
+            this.DeliveryDiscount = 0;
+            this.OrderValueDiscount = 0;
+
+            foreach (var product in this.Products)
+            {
+                product.CouponDiscount = 0;
+            }
+            this.RaisePropertyChanged("ProductsQuantity");
+            this.RaisePropertyChanged("Discounts");
+            this.RaisePropertyChanged("SubTotal");
+            this.RaisePropertyChanged("Total");
+            this.IsCouponApplied = false;
+        }
+    }
+}
