@@ -1,6 +1,6 @@
 using Autofac;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SyraLix.Cross.Services;
 using SyraLix.Logic.Contracts;
 using SyraLix.Logic.Services;

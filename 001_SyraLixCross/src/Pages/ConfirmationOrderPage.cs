@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SyraLix.Logic.Contracts;
 using SyraLix.Logic.ViewModels;
 using Xamarin.Forms;

@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SyraLix.Logic.ViewModels;
 using Autofac;
 using SyraLix.Logic.Enumerations;

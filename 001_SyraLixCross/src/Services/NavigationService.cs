@@ -5,7 +5,7 @@ namespace SyraLix.Cross.Services
     using Logic.Contracts;
     using Logic.Models;
     using Logic.ViewModels;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Pages;
     using Xamarin.Forms;
 

@@ -2,7 +2,7 @@ namespace SyraLix.Cross.Services
 {
     using Logic.Contracts;
     using Logic.ViewModels;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Thin wrapper that forwards to App.Context; App.Context must be set before Show or Hide is

@@ -4,7 +4,7 @@ using SyraLix.Logic.Contracts;
 using SyraLix.Logic.Dtos;
 using SyraLix.Logic.Helpers;
 using SyraLix.Logic.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.WindowsAzure.MobileServices;
 using Xamarin.Auth;
 using Xamarin.Forms;

@@ -139,7 +139,7 @@ namespace SyraLix.Logic.Helpers
                                                                                        Id = product.Promotion.Id,
                                                                                        Type = product.Promotion.Type,
                                                                                        Value = product.Promotion.Value,
-                                                                                       DisplayValue = product.Promotion.Type == PromotionType.Discount ? product.Promotion.Value.ToString() + "%" : product.Promotion.Value.ToString()
+                                                                                       DisplayValue = product.Promotion.Type == DiscountType.Percentage ? product.Promotion.Value.ToString() + "%" : product.Promotion.Value.ToString()
                                                                                    }
                             });
                         }
@@ -167,7 +167,7 @@ namespace SyraLix.Logic.Helpers
                                                                        Id = product.Promotion.Id,
                                                                        Type = product.Promotion.Type,
                                                                        Value = product.Promotion.Value,
-                                                                       DisplayValue = product.Promotion.Type == PromotionType.Discount ? product.Promotion.Value.ToString() + "%" : product.Promotion.Value.ToString()
+                                                                       DisplayValue = product.Promotion.Type == DiscountType.Percentage ? product.Promotion.Value.ToString() + "%" : product.Promotion.Value.ToString()
                                                                    }
             };
         }
@@ -215,7 +215,7 @@ namespace SyraLix.Logic.Helpers
                                 Id = product.Promotion.Id,
                                 Type = product.Promotion.Type,
                                 Value = product.Promotion.Value,
-                                DisplayValue = product.Promotion.Type == PromotionType.Discount ? product.Promotion.Value.ToString() + "%" : product.Promotion.Value.ToString()
+                                DisplayValue = product.Promotion.Type == DiscountType.Percentage ? product.Promotion.Value.ToString() + "%" : product.Promotion.Value.ToString()
                             }
                         });
                     }
@@ -272,7 +272,7 @@ namespace SyraLix.Logic.Helpers
                                     Id = item.Promotion.Id,
                                     Type = item.Promotion.Type,
                                     Value = item.Promotion.Value,
-                                    DisplayValue = item.Promotion.Type == PromotionType.Discount ? item.Promotion.Value.ToString() + "%" : item.Promotion.Value.ToString()
+                                    DisplayValue = item.Promotion.Type == DiscountType.Percentage ? item.Promotion.Value.ToString() + "%" : item.Promotion.Value.ToString()
                                 }
                             };
                         } else
@@ -425,7 +425,7 @@ namespace SyraLix.Logic.Helpers
                                 Id = product.Promotion.Id,
                                 Type = product.Promotion.Type,
                                 Value = product.Promotion.Value,
-                                DisplayValue = product.Promotion.Type == PromotionType.Discount ? product.Promotion.Value.ToString() + "%" : product.Promotion.Value.ToString()
+                                DisplayValue = product.Promotion.Type == DiscountType.Percentage ? product.Promotion.Value.ToString() + "%" : product.Promotion.Value.ToString()
                             }
                         });
                 // SubTotal is the sum of each line's stored Subtotal, not a value read from the

@@ -8,7 +8,7 @@ namespace SyraLix.Logic.Services
     using System.Threading.Tasks;
     using Contracts;
     using SyraLix.Logic.Enumerations;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Models;
     using Models.Responses;
 
@@ -65,7 +65,7 @@ namespace SyraLix.Logic.Services
             try
             {
                 if (settingsService.GetStorageValue<DateTime>("ExpirationTime").ToLocalTime() > DateTime.Now &&
-                    await fileService.FileExists("Token"))
+                    await fileService.FileExists("Token", null))
                 {
                     return new TokenResponse
                     {
@@ -178,22 +178,21 @@ namespace SyraLix.Logic.Services
 
                         if (response.IsSuccessStatusCode)
                         {
-                            var client = await jsonService.GetSerializedResponse<Client>(response);
-                            var clientResponse = new ClientResponse { HttpResponse = response, Client = client, };
-                            return clientResponse;
+                            var userToken = await jsonService.GetSerializedResponse<Token>(response);
+                            return new TokenResponse { HttpResponse = response, Token = userToken, };
                         }
 
-                        return new ClientResponse { HttpResponse = response };
+                        return new TokenResponse { HttpResponse = response };
                     }
 
-                    return new ClientResponse { HttpResponse = tokenResponse.HttpResponse };
+                    return new TokenResponse { HttpResponse = tokenResponse.HttpResponse };
                 }
 
-                return new ClientResponse { HttpResponse = new HttpResponseMessage(HttpStatusCode.RequestTimeout), };
+                return new TokenResponse { HttpResponse = new HttpResponseMessage(HttpStatusCode.RequestTimeout), };
             }
             catch (Exception)
             {
-                return new ClientResponse { HttpResponse = new HttpResponseMessage(HttpStatusCode.BadRequest), };
+                return new TokenResponse { HttpResponse = new HttpResponseMessage(HttpStatusCode.BadRequest), };
             }
         }
 

@@ -1,6 +1,6 @@
 using SyraLix.Logic.Contracts;
 using SyraLix.Logic.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite.Net;
 using SQLite.Net.Async;
 using System;

@@ -7,7 +7,7 @@ using SyraLix.Logic.Models;
 using SyraLix.Logic.Models.Responses;
 using SyraLix.Logic.Resources;
 using SyraLix.Logic.Validation;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,11 +73,17 @@ namespace SyraLix.Logic.ViewModels
         }
 
         /// <summary>
-        /// The server is only called after the coverage check passes; a failed check has already
-        /// told the user why.
+        /// Each field is checked first, then the map point's coverage; the server is only called
+        /// after both pass, and a failed check has already told the user why.
         /// </summary>
         async void AddAddress()
         {
+            Validate();
+            if (!IsValid)
+            {
+                return;
+            }
+
             var response = await ValidateCoverage();
             if (response == false)
             {
@@ -85,241 +91,96 @@ namespace SyraLix.Logic.ViewModels
             }
 
             MainViewModel main = MainViewModel.GetInstance();
+            ClientId = main.User.Id;
 
-            // MainAddress is built in a fixed word order; ValidateCoverage splits the address text
-            // on spaces and reads words by position, so both must change together.
-            var address = new Address
+            // The street parts are joined as type|number|crossed|distance, the form that the
+            // address list and the order detail split again.
+            var address = ViewModelHelper.GetAddress(this);
+
+            // An empty Id means the address is new; otherwise the existing address is saved over.
+            if (!string.IsNullOrWhiteSpace(Id))
             {
-                Id = Id,
-                MainAddress = $"Calle {StreetNumber} con Calle {CrossedStreetNumber} a {DistanceFromCorner} metros",
-                LandMark = LandMark,
-                PhoneNumber = PhoneNumber,
-                Type = StreetType.Name,
-                ContactName = ContactName,
-                Notes = Notes,
-                ClientId = authenticateService.CurrentUser.Id,
-                ZoneId = ZoneId,
-                Latitude = Latitude,
-                Longitude = Longitude
-            };
+                address.Id = Id;
+            }
 
-            // Reads the saved login data, whose client id goes in the request and whose token
-            // fields are written back after saving.
-            LoginResponse loggedCustomer = fileService.GetData<LoginResponse>();
+            progressDialogService.Show();
 
-            // An empty Id means the address is new, so it is added; otherwise the existing address
-            // is updated.
-            if (string.IsNullOrWhiteSpace(Id))
+            AddressResponse addAdddressResponse = null;
+
+            try
             {
-                var addAddressRequest = new AddAddressRequest()
-                {
-                    Address = address,
-                    CustomerId = loggedCustomer.Client.Id
-                };
+                addAdddressResponse = await apiService.AddAddress(address);
+            }
+            catch (Exception ex)
+            {
+                // A thrown call is forwarded through the messenger; the response stays null,
+                // so the method returns without a second message.
+                Messenger.Default.Send(ex);
+            }
+            finally
+            {
+                // Always runs, so the progress dialog closes even when the call throws.
+                progressDialogService.Hide();
+            }
 
-                progressDialogService.StartProgress("Espere...");
+            if (addAdddressResponse == null)
+            {
+                return;
+            }
 
-                AddressResponse addAdddressResponse = null;
+            if (addAdddressResponse.HttpResponse.IsSuccessStatusCode)
+            {
+                // The user's addresses are read again and saved with the user, so both copies
+                // show the same addresses.
+                await main.LoadAddresses();
+                await dialogService.ShowMessage(settingsService.GetSetting("NewAddressMessage"), settingsService.GetSetting("ApplicationName"));
 
-                try
+                // The first address becomes the current one and opens the shop.
+                if (string.IsNullOrEmpty(main.CurrentAddress.Id))
                 {
-                    addAdddressResponse = await apiService.AddAddress(main.TokenInfo, addAddressRequest);
-                }
-                catch (Exception ex)
-                {
-                    // A thrown call is forwarded through the messenger; the response stays null,
-                    // so the method returns without a second message.
-                    Messenger.Default.Send(ex);
-                }
-                finally
-                {
-                    // Always runs, so the progress dialog closes even when the call throws.
-                    progressDialogService.StopProgress();
-                }
-
-                if (addAdddressResponse == null)
-                {
+                    main.Start(false, false);
                     return;
                 }
 
-                if (addAdddressResponse.IsSuccess)
-                {
-                    // The customer is rebuilt from the stored copy, with the address list the
-                    // server returned replacing the old one.
-                    var client = new Customer()
-                    {
-                        Id = loggedCustomer.Client.Id,
-                        Login = loggedCustomer.Client.Login,
-                        Name = loggedCustomer.Client.Name,
-                        TelephoneNumber1 = loggedCustomer.Client.TelephoneNumber1,
-                        TelephoneNumber2 = loggedCustomer.Client.TelephoneNumber2,
-                        TelephoneNumber3 = loggedCustomer.Client.TelephoneNumber3,
-                        IdentityDocNumber = loggedCustomer.Client.IdentityDocNumber,
-                        ClientLevelId = loggedCustomer.Client.ClientLevelId,
-                        State = loggedCustomer.Client.State,
-                        AccountingGroupId = loggedCustomer.Client.AccountingGroupId,
-                        EnrolledBy = loggedCustomer.Client.EnrolledBy,
-                        EnrollDate = loggedCustomer.Client.EnrollDate,
-                        ClientType = loggedCustomer.Client.ClientType,
-                        ContactMethodId = loggedCustomer.Client.ContactMethodId,
-                        ContactEmailAddress = loggedCustomer.Client.ContactEmailAddress,
-                        ContactTelephoneNumber = loggedCustomer.Client.ContactTelephoneNumber,
-                        IdentityDocument1Inf = loggedCustomer.Client.IdentityDocument1Inf,
-                        Addresses = addAdddressResponse.Addresses
-                    };
-
-                    // The updated customer is saved to the local file and set on the current user,
-                    // so both copies show the same addresses.
-                    fileService.SaveData(new LoginResponse()
-                    {
-                        Id = loggedCustomer.Id,
-                        Client = client,
-                        PriceType = loggedCustomer.PriceType,
-                        Token = loggedCustomer.Token,
-                        TokenType = loggedCustomer.TokenType,
-                        ExpiresIn = loggedCustomer.ExpiresIn,
-                        UserName = loggedCustomer.UserName,
-                        IssuedDate = loggedCustomer.IssuedDate,
-                        ExpiresDate = loggedCustomer.ExpiresDate
-                    });
-
-                    var user = authenticateService.CurrentUser;
-                    user.Client = client;
-                    authenticateService.CurrentUser = user;
-
-                    await navigationService.NavigateBack();
-                }
-                else
-                {
-                    await dialogService.ShowMessage("Error al ingresar la dirección.", addAdddressResponse.Message);
-                }
+                navigationService.GoBack();
             }
             else
             {
-                var updateAddressRequest = new UpdateAddressRequest()
-                {
-                    Address = address,
-                    CustomerId = loggedCustomer.Client.Id
-                };
-
-                progressDialogService.StartProgress("Espere...");
-
-                ResponseBase updateAdddressResponse = null;
-
-                try
-                {
-                    updateAdddressResponse = await apiService.UpdateAddress(main.TokenInfo, updateAddressRequest);
-                }
-                catch (Exception ex)
-                {
-                    Messenger.Default.Send(ex);
-                }
-                finally
-                {
-                    progressDialogService.StopProgress();
-                }
-
-                if (updateAdddressResponse == null)
-                {
-                    return;
-                }
-
-                if (updateAdddressResponse.IsSuccess)
-                {
-                    var client = authenticateService.GetLoggedUserADO.Client;
-
-                    // Replaces the matching address in place; an id not in the list leaves the
-                    // array unchanged but it is still saved.
-                    for (int i = 0; i < client.Addresses.Length; i++)
-                    {
-                        if (client.Addresses[i].Id == address.Id)
-                        {
-                            client.Addresses[i] = address;
-
-                            break;
-                        }
-                    }
-
-                    fileService.SaveData(new LoginResponse()
-                    {
-                        Id = loggedCustomer.Id,
-                        Client = client,
-                        PriceType = loggedCustomer.PriceType,
-                        Token = loggedCustomer.Token,
-                        TokenType = loggedCustomer.TokenType,
-                        ExpiresIn = loggedCustomer.ExpiresIn,
-                        UserName = loggedCustomer.UserName,
-                        IssuedDate = loggedCustomer.IssuedDate,
-                        ExpiresDate = loggedCustomer.ExpiresDate
-                    });
-
-                    var user = authenticateService.CurrentUser;
-                    user.Client = client;
-                    authenticateService.CurrentUser = user;
-
-                    await navigationService.NavigateBack();
-                }
-                else
-                {
-                    await dialogService.ShowMessage("Error al actualizar la dirección.", updateAdddressResponse.Message);
-                }
-
+                await dialogService.ShowMessage(await MessageHelper.GetMessage(addAdddressResponse.HttpResponse), "Error al ingresar la dirección.");
             }
         }
 
         /// <summary>
-        /// Asks the server for the branch and checks whether the address falls inside its delivery
-        /// area. It returns false, after showing a message, for any failure.
+        /// Asks the server for the supplier that covers the map point; its zone becomes the
+        /// address's zone. It returns false, after showing a message, for any failure.
         /// </summary>
         async Task<bool> ValidateCoverage()
         {
-            MainViewModel main = MainViewModel.GetInstance();
-
             SupplierResponse suplierResponse = null;
 
             try
             {
-                // The branch id is read from the app resources, not from stored settings.
-                suplierResponse = await apiService.GetSupplier(main.TokenInfo, settingsService.GetSetting("SupplierId"));
+                suplierResponse = await apiService.ValidateCoverage(Latitude, Longitude);
             }
             catch (Exception ex)
             {
                 Messenger.Default.Send(ex);
             }
 
-            if (suplierResponse != null)
+            if (suplierResponse != null && suplierResponse.HttpResponse.IsSuccessStatusCode)
             {
-                bool ret = false;
+                ZoneId = suplierResponse.Supplier.ZoneId;
+                return true;
+            }
+            else if (suplierResponse != null && suplierResponse.HttpResponse.StatusCode == System.Net.HttpStatusCode.NotFound)
+            {
+                await dialogService.ShowMessage(settingsService.GetSetting("NoCoverageMessage"), "Direcciónes fuera de cobertura.");
 
-                // Words are read by position. For example, "Calle 10 con Calle 20 a 30 metros"
-                // gives words 1 and 3 as "10" and "20", word 5 as "30", and word 7 as "metros".
-                string[] address = MainAddress.Split(' ');
-
-                if (address.Length > 0)
-                {
-                    try
-                    {
-                        // Any parse error or missing word throws, is swallowed here, and leaves
-                        // ret false, so the address is treated as out of coverage.
-                        ret = suplierResponse.Supplier.Location.Intersects(address[3], address[5], int.Parse(address[1]), int.Parse(address[7]));
-                    }
-                    catch { }
-                }
-
-                if (ret == true)
-                {
-                    return true;
-                }
-                else
-                {
-                    await dialogService.ShowMessage("Direcciónes fuera de cobertura.", "La dirección no se encuentra en cobertura. Por favor ingresa otra nueva dirección.");
-
-                    return false;
-                }
+                return false;
             }
             else
             {
-                await dialogService.ShowMessage("Error al obtener la sucursal.", "Ha ocurrido un error. No se ha encontrado la sucursal en el sistema, por favor inténtelo de nuevo.");
+                await dialogService.ShowMessage("Ha ocurrido un error. No se ha encontrado la sucursal en el sistema, por favor inténtelo de nuevo.", "Error al obtener la sucursal.");
 
                 return false;
             }
@@ -334,28 +195,29 @@ namespace SyraLix.Logic.ViewModels
         }
 
         /// <summary>
-        /// Deletes on the server first; the local copy only changes when the server reports
-        /// success.
+        /// Asks first, then deletes on the server; the local copy only changes when the server
+        /// reports success.
         /// </summary>
         async void Delete()
         {
             MainViewModel main = MainViewModel.GetInstance();
 
-            LoginResponse loggedCustomer = fileService.GetData<LoginResponse>();
-
-            var deleteAddressRequest = new DeleteAddressRequest()
+            var confirmResult = await dialogService.ShowMessage(settingsService.GetSetting("DeleteAdddressConfirmMessage"),
+                                     settingsService.GetSetting("ApplicationName"),
+                                     settingsService.GetSetting("YesButton"),
+                                     settingsService.GetSetting("NoButton"), null);
+            if (!confirmResult)
             {
-                CustomerId = loggedCustomer.Client.Id,
-                AddressId = Id
-            };
+                return;
+            }
 
-            progressDialogService.StartProgress("Espere...");
+            progressDialogService.Show();
 
             ResponseBase deleteAddressResponse = null;
 
             try
             {
-                deleteAddressResponse = await apiService.DeleteAddress(main.TokenInfo, deleteAddressRequest);
+                deleteAddressResponse = await apiService.DeleteAddress(Id);
             }
             catch (Exception ex)
             {
@@ -363,7 +225,7 @@ namespace SyraLix.Logic.ViewModels
             }
             finally
             {
-                progressDialogService.StopProgress();
+                progressDialogService.Hide();
             }
 
             if (deleteAddressResponse == null)
@@ -371,40 +233,20 @@ namespace SyraLix.Logic.ViewModels
                 return;
             }
 
-            if (deleteAddressResponse.IsSuccess)
+            if (deleteAddressResponse.HttpResponse.IsSuccessStatusCode)
             {
-                var client = authenticateService.GetLoggedUserADO.Client;
-
-                var addresses = new List<Address>(client.Addresses);
-
-                // Removes every address with this id from the stored customer and the current
-                // user.
-                addresses.RemoveAll(a => a.Id == Id);
-
-                client.Addresses = addresses.ToArray();
-
-                fileService.SaveData(new LoginResponse()
+                // Removes every address with this id from the current user, and saves the user.
+                foreach (var address in main.User.Addresses.Where(a => a.Id == Id).ToList())
                 {
-                    Id = loggedCustomer.Id,
-                    Client = client,
-                    PriceType = loggedCustomer.PriceType,
-                    Token = loggedCustomer.Token,
-                    TokenType = loggedCustomer.TokenType,
-                    ExpiresIn = loggedCustomer.ExpiresIn,
-                    UserName = loggedCustomer.UserName,
-                    IssuedDate = loggedCustomer.IssuedDate,
-                    ExpiresDate = loggedCustomer.ExpiresDate
-                });
+                    main.User.Addresses.Remove(address);
+                }
 
-                var user = authenticateService.CurrentUser;
-                user.Client = client;
-                authenticateService.CurrentUser = user;
-
-                await navigationService.NavigateBack();
+                await fileService.SaveAsync("User", main.User);
+                await dialogService.ShowMessage(settingsService.GetSetting("DeleteAddressMessage"), settingsService.GetSetting("ApplicationName"));
             }
             else
             {
-                await dialogService.ShowMessage("Error al eliminar la dirección.", deleteAddressResponse.Message);
+                await dialogService.ShowMessage(await MessageHelper.GetMessage(deleteAddressResponse.HttpResponse), "Error al eliminar la dirección.");
             }
         }
 

@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight.Command;
 using SyraLix.Logic.Validation;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Windows.Input;
 

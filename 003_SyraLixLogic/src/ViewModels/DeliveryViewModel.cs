@@ -9,9 +9,8 @@ using SyraLix.Logic.Contracts;
 using SyraLix.Logic.Enumerations;
 using SyraLix.Logic.Helpers;
 using SyraLix.Logic.Models;
-using SyraLix.Logic.Models.Requests;
 using SyraLix.Logic.Models.Responses;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace SyraLix.Logic.ViewModels
 {
@@ -127,39 +126,22 @@ namespace SyraLix.Logic.ViewModels
         async void Purchase()
         {
             var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
-            var delivery = new Delivery
-            {
-                DeliveryDateTime = DeliveryDateTime,
-                AddressId = AddressId,
-                DeliveryTypeID = 1,
-                Coupon = Coupon
-            };
+            // The order is built from the lines this view model took from the cart at checkout,
+            // with the coupon and address chosen there.
+            var response = await apiService.PostDelivery(ViewModelHelper.GetDelivery(this));
 
-            // The order is built from the current cart contents at the moment of purchase; changes
-            // to the cart after this call are not part of the order.
-            var response = await apiService.Create(delivery, mainViewModel.ShoppingCart.GetProductsInList());            
-
-            if (response.Exception != null)
-            {
-                await dialogService.ShowMessage(response.Exception.Message,
-                             settingsService.GetSetting("ApplicationName"));
-            }
-
-            // An exception is shown but does not stop the method, so this line still reads
-            // HttpResponse; if the response carries an exception without an HTTP response, this
-            // check needs that value to be set.
             if (response.HttpResponse.IsSuccessStatusCode)
             {
                 // The cart is emptied only after the server accepts the order, so a failed request
                 // leaves the products in place for a retry.
-                mainViewModel.ShoppingCart.RemoveProducts();                
-                navigationService.Back();
+                mainViewModel.ShoppingCart.Clear();
+                navigationService.NavigateTo("ConfirmDelivery");
                 return;
             }
 
             // A forbidden status adds the session message, and the generic response message is
             // still shown after it, so the user sees two dialogs.
-            if (response.StatusCode == System.Net.HttpStatusCode.Forbidden)
+            if (response.HttpResponse.StatusCode == System.Net.HttpStatusCode.Forbidden)
             {
                 await dialogService.ShowMessage(
                                                          settingsService.GetSetting("CloseSessionMessage"),
@@ -167,7 +149,7 @@ namespace SyraLix.Logic.ViewModels
             }
             
 
-            await dialogService.ShowMessage(response.Message,
+            await dialogService.ShowMessage(await MessageHelper.GetMessage(response.HttpResponse),
                                  settingsService.GetSetting("ApplicationName"));
         }
 
@@ -179,33 +161,28 @@ namespace SyraLix.Logic.ViewModels
         async void ViewDelivery()
         {
             var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
-            // The order id comes from MainViewModel.Delivery rather than this instance, so that
-            // shared order must be set before the command runs.
-            var response = await apiService.GetDelivery(mainViewModel.Delivery.Id);
-
-            if (response.Exception != null)
-            {
-                await dialogService.ShowMessage(response.Exception.Message,
-                             settingsService.GetSetting("ApplicationName"));
-            }
+            // This order becomes the shared MainViewModel.Delivery, whose id the detail is read for.
+            mainViewModel.Delivery = this;
+            var response = await apiService.GetDeliveryDetail(mainViewModel.Delivery.Id);
 
             if (response.HttpResponse.IsSuccessStatusCode)
             {
-                // The result is copied into the shared order held by MainViewModel, not into this
-                // instance, and the page is only opened after the copy succeeds.
-                ViewModelHelper.SetDelivery(mainViewModel.Delivery, response.Delivery);
-                navigationService.Navigate("DeliveryPage");
+                // The result is copied into the shared order held by MainViewModel, and the page is
+                // only opened after the copy succeeds.
+                ViewModelHelper.SetDeliveryDetail(response.Delivery, mainViewModel.Delivery);
+                await LoadNotifications();
+                navigationService.NavigateTo("HubOrder");
                 return;
             }
 
-            if (response.StatusCode == System.Net.HttpStatusCode.Forbidden)
+            if (response.HttpResponse.StatusCode == System.Net.HttpStatusCode.Forbidden)
             {
                 await dialogService.ShowMessage(
                                                          settingsService.GetSetting("CloseSessionMessage"),
                                                          settingsService.GetSetting("ApplicationName"));
             }
 
-            await dialogService.ShowMessage(response.Message,
+            await dialogService.ShowMessage(await MessageHelper.GetMessage(response.HttpResponse),
                                  settingsService.GetSetting("ApplicationName"));
         }
 
@@ -217,31 +194,9 @@ namespace SyraLix.Logic.ViewModels
         async void GetCoupon()
         {
             var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
-            var response = await apiService.GetPromotion(Coupon);
-
-            if (response.Exception != null)
-            {
-                await dialogService.ShowMessage(response.Exception.Message,
-                             settingsService.GetSetting("ApplicationName"));
-            }
-
-            if (response.HttpResponse.IsSuccessStatusCode)
-            {
-                // The promotion is applied to the shared order in MainViewModel; this instance
-                // only supplies the coupon text.
-                ViewModelHelper.SetPromotion(mainViewModel.Delivery, response.Promotion);
-                return;
-            }
-
-            if (response.StatusCode == System.Net.HttpStatusCode.Forbidden)
-            {
-                await dialogService.ShowMessage(
-                                                         settingsService.GetSetting("CloseSessionMessage"),
-                                                         settingsService.GetSetting("ApplicationName"));
-            }
-
-            await dialogService.ShowMessage(response.Message,
-                                 settingsService.GetSetting("ApplicationName"));
+            // The coupon is applied through the shared cart, which holds the discount rules.
+            mainViewModel.ShoppingCart.Coupon = Coupon;
+            mainViewModel.ShoppingCart.ApplyCoupon();
         }
 
         public ICommand CancelOrderCommand
@@ -252,7 +207,7 @@ namespace SyraLix.Logic.ViewModels
         async void CancelOrder()
         {
             var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
-            var confirmResult = await dialogService.ShowMessage(settingsService.GetSetting("CancelledOrderMessageConfirm"),
+            var confirmResult = await dialogService.ShowMessage(settingsService.GetSetting("CancelOrderConfirmMessage"),
                                      settingsService.GetSetting("ApplicationName"),
                                      settingsService.GetSetting("YesButton"),
                                      settingsService.GetSetting("NoButton"), null);
@@ -263,31 +218,25 @@ namespace SyraLix.Logic.ViewModels
                 return;
             }
 
-            var response = await apiService.CancelOrder(mainViewModel.Delivery.Id);
-
-            if (response.Exception != null)
-            {
-                await dialogService.ShowMessage(response.Exception.Message,
-                             settingsService.GetSetting("ApplicationName"));
-            }
+            var response = await apiService.ChangeDeliveryStatus(mainViewModel.Delivery.Id, DeliveryStatus.Cancelled);
 
             if (response.HttpResponse.IsSuccessStatusCode)
             {
                 // On success this instance is removed from the order list, so the list must hold
                 // this same object for the removal to take effect.
                 mainViewModel.Deliveries.Remove(this);
-                navigationService.Back();
+                navigationService.GoBack();
                 return;
             }
 
-            if (response.StatusCode == System.Net.HttpStatusCode.Forbidden)
+            if (response.HttpResponse.StatusCode == System.Net.HttpStatusCode.Forbidden)
             {
                 await dialogService.ShowMessage(
                                                          settingsService.GetSetting("CloseSessionMessage"),
                                                          settingsService.GetSetting("ApplicationName"));
             }
 
-            await dialogService.ShowMessage(response.Message,
+            await dialogService.ShowMessage(await MessageHelper.GetMessage(response.HttpResponse),
                                  settingsService.GetSetting("ApplicationName"));
         }
 
@@ -298,51 +247,27 @@ namespace SyraLix.Logic.ViewModels
 
         async void RateOrder()
         {
-            var ratings = new List<Rating>
-            {
-                new Rating
-                {
-                    // These three description keys are sent together, one rating per aspect; a
-                    // rating left unset is sent as 0.
-                    Description = "RATING_PRODUCT",
-                    RatingValue = ProductRating
-                },
-                new Rating
-                {
-                    Description = "RATING_SERVICE",
-                    RatingValue = ServiceRating
-                },
-                new Rating
-                {
-                    Description = "RATING_TIME",
-                    RatingValue = TimeRating
-                }
-            };
+            // One rating per aspect; a rating left unset is sent as 0.
+            ViewModelHelper.GetRatings(Ratings, Id, ProductRating, TimeRating, ServiceRating);
 
             // Ratings are sent for this instance's Id, unlike the other commands, which use the
             // shared order in MainViewModel.
-            var response = await apiService.CreateRatings(Id, ratings);
-
-            if (response.Exception != null)
-            {
-                await dialogService.ShowMessage(response.Exception.Message,
-                             settingsService.GetSetting("ApplicationName"));
-            }
+            var response = await apiService.RateOrder(ViewModelHelper.SetRatings(Ratings), Id);
 
             if (response.HttpResponse.IsSuccessStatusCode)
             {
-                navigationService.Back();
+                navigationService.GoBack();
                 return;
             }
 
-            if (response.StatusCode == System.Net.HttpStatusCode.Forbidden)
+            if (response.HttpResponse.StatusCode == System.Net.HttpStatusCode.Forbidden)
             {
                 await dialogService.ShowMessage(
                                                          settingsService.GetSetting("CloseSessionMessage"),
                                                          settingsService.GetSetting("ApplicationName"));
             }
 
-            await dialogService.ShowMessage(response.Message,
+            await dialogService.ShowMessage(await MessageHelper.GetMessage(response.HttpResponse),
                                  settingsService.GetSetting("ApplicationName"));
         }
 

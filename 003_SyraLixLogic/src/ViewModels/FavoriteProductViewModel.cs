@@ -4,7 +4,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using SyraLix.Logic.Contracts;
 using SyraLix.Logic.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite.Net.Attributes;
 using SyraLix.Logic.Helpers;
 
@@ -112,12 +112,16 @@ namespace SyraLix.Logic.ViewModels
         async void Add()
         {
             var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
-            // Fetches the current product from the server and loads it into the shared product
-            // view model. A failed request is ignored silently.
-            var response = await apiService.GetProduct(ProductId);
+            // Asks the server whether the product is still sold in the current address's zone, and
+            // adds it to the cart when it is.
+            var response = await apiService.GetCheckFavoriteProduct(ProductId, mainViewModel.CurrentAddress.ZoneId);
             if (response.HttpResponse.IsSuccessStatusCode)
             {
-                ViewModelHelper.SetProductViewModel(mainViewModel.ProductViewModel, response.Product);
+                mainViewModel.ShoppingCart.AddProduct(ViewModelHelper.SetProduct(response.Product));
+            }
+            else
+            {
+                await dialogService.ShowMessage(settingsService.GetSetting("NoProductInLocationMessage"), settingsService.GetSetting("ApplicationName"));
             }
         }
 

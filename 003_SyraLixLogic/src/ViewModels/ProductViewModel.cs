@@ -4,7 +4,7 @@ using SyraLix.Logic.Contracts;
 using SyraLix.Logic.Enumerations;
 using SyraLix.Logic.Helpers;
 using SyraLix.Logic.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Linq;

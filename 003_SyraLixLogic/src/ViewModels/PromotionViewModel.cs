@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight.Command;
 using SyraLix.Logic.Enumerations;
 using SyraLix.Logic.Helpers;
 using SyraLix.Logic.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 
 namespace SyraLix.Logic.ViewModels {

@@ -1,15 +1,15 @@
 using GalaSoft.MvvmLight.Command;
 using SyraLix.Logic.Contracts;
 using SyraLix.Logic.Helpers;
-using SyraLix.Logic.Infrastructure;
 using SyraLix.Logic.Models;
-using SyraLix.Logic.Models.Requests;
 using SyraLix.Logic.Models.Responses;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using SyraLix.Logic.Enumerations;
 using System.Windows.Input;
 namespace SyraLix.Logic.ViewModels
 {
@@ -74,9 +74,9 @@ namespace SyraLix.Logic.ViewModels
         }
         public double DeliveryCost
         {
-            // Adds DeliveryDiscount to the raw cost, so callers keep the discount sign such that
-            // the sum gives the reduced cost.
-            get { return this.deliveryCost + this.DeliveryDiscount; }
+            // Discounts are kept as positive amounts, so the delivery discount is taken off the raw
+            // cost.
+            get { return this.deliveryCost - this.DeliveryDiscount; }
         }
 
         public double DeliveryDiscount
@@ -109,8 +109,8 @@ namespace SyraLix.Logic.ViewModels
 
         public double Discounts
         {
-            // Sum of product coupon discounts, delivery discount and order-value discount; Total
-            // adds this value rather than subtracting it.
+            // Sum of product discounts, delivery discount and order-value discount, as a positive
+            // amount that Total subtracts.
             get { return this.Products.Sum(p => p.Discount) + this.DeliveryDiscount + this.OrderValueDiscount; }
         }
         public double Total
@@ -123,8 +123,8 @@ namespace SyraLix.Logic.ViewModels
                     if (Discounts != 0)
                     {
                         // Uses the raw deliveryCost field, not DeliveryCost, so DeliveryDiscount
-                        // enters only once through Discounts.
-                        return this.SubTotal + this.deliveryCost + this.Discounts;
+                        // is taken off only once through Discounts.
+                        return this.SubTotal + this.deliveryCost - this.Discounts;
                     }
                     else
                     {
@@ -321,41 +321,29 @@ namespace SyraLix.Logic.ViewModels
         }
 
         /// <summary>
-        /// async void, so exceptions from GetPromotion or a null SelectedZone, Category or
-        /// Subcategory are not seen by the command.
+        /// Only a signed-in client may use a coupon. The coupon's discount goes to the products it
+        /// names, to the delivery cost or to the order value, by its scope; a percentage type
+        /// takes Value percent, a fixed type takes Value (per unit, for products).
         /// </summary>
         public async void ApplyCoupon()
         {
             //Debe estar autenticado el cliente para enviar el cupón
             var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
-            if (mainViewModel.Customer == null)
+            if (string.IsNullOrEmpty(mainViewModel.User.Id))
             {
-                this.dialogService.ShowMessage("Invitado", "Apreciado cliente, debe estar autenticado para poder aplicar el cupón. Por favor, inicie sesión para poder continuar.");
+                await this.dialogService.ShowMessage("Apreciado cliente, debe estar autenticado para poder aplicar el cupón. Por favor, inicie sesión para poder continuar.", "Invitado");
                 return;
             }
 
-            PromotionRequest request =
-                new PromotionRequest
-                {
-                    Value = this.SubTotal,
-                    Coupon = this.Coupon,
-                    Products = this.Products.Sum(p => p.Quantity),
-                    Cost = mainViewModel.SelectedZone.DeliveryCost,
-                    Category = mainViewModel.Category.Id,
-                    Subcategory = mainViewModel.Subcategory.Id
-                };
+            this.progressDialogService.Show();
+            PromotionResponse response = await this.apiService.GetCoupon(this.Coupon);
+            this.progressDialogService.Hide();
 
-
-            PromotionResponse response = await
-                this.apiService.GetPromotion(
-                    this.settingsService.GetSetting("UrlBaseWebAPI"),
-                    this.settingsService.GetSetting("PathUrlPromotion"),
-                    request);
-            
-            if (!response.IsSuccess)
+            if (!response.HttpResponse.IsSuccessStatusCode)
             {
-                this.dialogService.ShowMessage("Error", response.Message);
-                //No se puede obtener las promociones vigentes en este momento. Por Comunicarse con el Administrador del sistema
+                await this.dialogService.ShowMessage(
+                    response.HttpResponse.StatusCode == HttpStatusCode.NotFound ? this.settingsService.GetSetting("CouponNotExistsMessage") : await MessageHelper.GetMessage(response.HttpResponse),
+                    this.settingsService.GetSetting("ApplicationName"));
                 return;
             }
 
@@ -363,44 +351,25 @@ namespace SyraLix.Logic.ViewModels
             //Si no hay productos promocionados entonces este debe estar en cero
             this.RemoveCoupon();
 
-            var promotion = response.Promotion;
-            foreach (var product in this.Products)
+            var promotion = response.Coupon;
+            var isPercentage = promotion.Type == DiscountType.Percentage;
+            switch (promotion.Scope)
             {
-                var pP =
-                    promotion.PromotionProducts
-                    .Where(p => p.ProductId == product.ProductId)
-                    .ToList();
-
-                if (pP.Count > 0)
-                {
-                    // Percent is treated as a fraction: 0.1 on a subtotal of 50 gives a discount
-                    // of 5.
-                    product.CouponDiscount = promotion.Percent * product.SubTotal;
-
-                }
+                case DiscountScope.Product:
+                    foreach (var product in this.Products.Where(p => p.Id == promotion.Reference))
+                    {
+                        product.CouponDiscount = isPercentage ? product.SubTotal * promotion.Value / 100 : product.Quantity * promotion.Value;
+                    }
+                    break;
+                case DiscountScope.Delivery:
+                    // Capped at the current delivery cost, so delivery cannot go below free.
+                    this.DeliveryDiscount = Math.Min(isPercentage ? this.deliveryCost * promotion.Value / 100 : promotion.Value, this.deliveryCost);
+                    break;
+                case DiscountScope.OrderValue:
+                    this.OrderValueDiscount = isPercentage ? this.SubTotal * promotion.Value / 100 : promotion.Value;
+                    break;
             }
 
-            if (promotion.PromotionDelivery != null)
-            {
-                // Capped at the current delivery cost, so delivery cannot go below free; with
-                // Percent 0.5, MaxValue 20 and cost 8 the discount is 8.
-                this.DeliveryDiscount = Math.Min(promotion.Percent * promotion.PromotionDelivery.MaxValue, this.deliveryCost);
-            }
-
-            if (promotion.AmountFinal.HasValue)
-            {
-                if (promotion.AmountFinal >= this.SubTotal)
-                {
-                    this.OrderValueDiscount = promotion.Percent * promotion.AmountFinal.Value;
-                }
-                else
-                {
-                    // Divides by Amount, so a null Amount throws and a zero Amount gives infinity.
-                    // Example: Percent 0.1, subtotal 200, Amount 100 gives 20.
-                    this.OrderValueDiscount = promotion.Percent * this.SubTotal * 100 / promotion.Amount.Value;
-                }
-
-            }
             this.RaisePropertyChanged("ProductsQuantity");
             this.RaisePropertyChanged("Discounts");
             this.RaisePropertyChanged("SubTotal");

@@ -5,7 +5,7 @@ using SyraLix.Logic.Helpers;
 using SyraLix.Logic.Models;
 using SyraLix.Logic.Models.Responses;
 using SyraLix.Logic.Validation;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;
@@ -113,31 +113,9 @@ namespace SyraLix.Logic.ViewModels
         /// Opens the external Facebook login and, when a token comes back, continues with
         /// LoginFacebookUser.
         /// </summary>
-        private async void LoginFacebook()
+        private void LoginFacebook()
         {
-            try
-            {
-                this.progressDialogService.Show();
-                var url = this.settingsService.GetSetting("FacebookAuthorizeUrl");
-                // The state parameter carries the FacebookClientId setting, while client_id is
-                // always the literal "self".
-                var provider = string.Format("?Provider=Facebook&response_type=token&client_id=self&redirect_uri={0}&state={1}", this.settingsService.GetSetting("FacebookRedirectUrl"), this.settingsService.GetSetting("FacebookClientId"));
-                var token = await this.authenticateService.LoginAsync(url, provider);
-                // An empty or null token means nothing further runs, and the progress dialog is
-                // hidden.
-                if (!string.IsNullOrEmpty(token))
-                {
-                    this.LoginFacebookUser(token);
-                }
-                this.progressDialogService.Hide();
-            }
-            catch (Exception e)
-            {
-                // Assert(true, …) never fires, so the exception is swallowed and the progress
-                // dialog stays visible.
-                System.Diagnostics.Debug.Assert(true, e.Message);
-            }
-            
+            this.authenticateService.LoginFacebook(ViewModelHelper.GetAuthenticator(this.settingsService), this.LoginFacebookUser);
         }
 
         /// <summary>
@@ -402,7 +380,7 @@ namespace SyraLix.Logic.ViewModels
                     }
                     // This success message is also shown after the failure message above, and the
                     // app still goes to SignIn.
-                    await this.dialogService.ShowMessage(this.settingsService.GetSetting("RecoverPasswordSuccessfulMessage"), settingsService.GetSetting("ApplicationName"));
+                    await this.dialogService.ShowMessage(this.settingsService.GetSetting("RecoverPasswordMessage"), settingsService.GetSetting("ApplicationName"));
                     this.navigationService.NavigateTo("SignIn");
                     this.progressDialogService.Hide();
                 }

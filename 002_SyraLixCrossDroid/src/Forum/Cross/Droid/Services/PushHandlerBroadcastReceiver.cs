@@ -11,7 +11,7 @@ using Android.Graphics;
 using SyraLix.Cross;
 using SyraLix.Cross.Droid;
 using SyraLix.Logic.Contracts;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 
 namespace Forum.Cross.Droid.Services
