@@ -20,7 +20,7 @@ namespace SyraLix.Cross.Converters
                     return "Productos";
                 case RatingType.Service:
                     return "Servicio";
-                case RatingType.DeliveryTime:
+                case RatingType.Time:
                     return "Tiempo de entrega";
             }
 

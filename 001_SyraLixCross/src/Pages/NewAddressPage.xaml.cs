@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using SyraLix.Cross.Controls;
 using SyraLix.Logic.ViewModels;
 using Xamarin.Forms;
@@ -9,6 +11,16 @@ namespace SyraLix.Cross.Pages
     {
 
         private ExtendedMap map;
+
+        // The street types an address can start with; the chosen one is the address's StreetType.
+        private static readonly List<TypeViewModel> StreetTypes = new List<TypeViewModel>
+        {
+            new TypeViewModel { Id = "1", Display = "Calle", Value = "Calle" },
+            new TypeViewModel { Id = "2", Display = "Carrera", Value = "Carrera" },
+            new TypeViewModel { Id = "3", Display = "Avenida", Value = "Avenida" },
+            new TypeViewModel { Id = "4", Display = "Transversal", Value = "Transversal" },
+            new TypeViewModel { Id = "5", Display = "Diagonal", Value = "Diagonal" },
+        };
 
         public NewAddressPage()
         {
@@ -28,6 +40,7 @@ namespace SyraLix.Cross.Pages
             // Tapping the map moves the pin and overwrites the selected address coordinates.
             this.map.Tap += this.MainPage_Tap;
             this.stack.Children.Insert(0, this.map);
+            this.StreetTypePicker.ItemsSource = StreetTypes;
         }
 
         protected override void OnAppearing()
@@ -41,6 +54,11 @@ namespace SyraLix.Cross.Pages
                 this.SetCurrentLocation();
             }
             App.Locator.Main.CloseProductDetail();
+            // A new address starts on the first street type; an address being edited keeps the
+            // list's entry with its name.
+            var address = App.Locator.Main.SelectedAddress;
+            address.StreetType = StreetTypes.FirstOrDefault(t => t.Display == address.StreetType?.Display) ?? StreetTypes[0];
+            this.StreetTypePicker.SelectedItem = address.StreetType;
             // Subscribed on every appearance and removed in OnDisappearing, so the handler is
             // attached at most once while the page is visible.
             App.Locator.Main.PropertyChanged += this.MainPage_PropertyChanged;

@@ -22,7 +22,7 @@ namespace SyraLix.Cross.Pages
             switch (status)
             {
                 // Only a pending order can be cancelled; every other status hides the button.
-                case DeliveryStatus.PENDIENTE:
+                case DeliveryStatus.Pending:
                     this.CancelButton.IsVisible = true;
                     break;
                 default:

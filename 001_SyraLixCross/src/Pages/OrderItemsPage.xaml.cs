@@ -22,7 +22,7 @@ namespace SyraLix.Cross.Pages
             {
                 // Cancel is offered only while the order is pending, matching the other order
                 // tabs.
-                case DeliveryStatus.PENDIENTE:
+                case DeliveryStatus.Pending:
                     this.CancelButton.IsVisible = true;
                     break;
                 default:

@@ -22,7 +22,7 @@ namespace SyraLix.Cross.Pages
             switch (status)
             {
                 // Only pending orders show the cancel button.
-                case DeliveryStatus.PENDIENTE:
+                case DeliveryStatus.Pending:
                     this.CancelButton.IsVisible = true;
                     break;
                 default:

@@ -22,7 +22,7 @@ namespace SyraLix.Cross.Pages
             // earlier visibility would otherwise persist.
             switch (mainViewModel.Delivery.Status)
             {
-                case DeliveryStatus.ENTREGADO:
+                case DeliveryStatus.Delivered:
                     // Any existing rating counts as already rated, so a delivered order can be
                     // rated only once; Ratings must not be null.
                     if (mainViewModel.Delivery.Ratings.Count > 0)
@@ -45,9 +45,9 @@ namespace SyraLix.Cross.Pages
                     }
                     break;
 
-                // CANCELADO and EN_RUTA leave RateOrderButton untouched; it stays hidden only
+                // Cancelled and InProgress leave RateOrderButton untouched; it stays hidden only
                 // because the XAML starts it hidden and only the delivered branch shows it.
-                case DeliveryStatus.CANCELADO:
+                case DeliveryStatus.Cancelled:
                     this.Cancelled.IsVisible = true;
                     this.PendingOrInProgress.IsVisible = false;
                     this.Delivered.IsVisible = false;
@@ -55,7 +55,7 @@ namespace SyraLix.Cross.Pages
                     this.CancelButton.IsVisible = false;
                     break;
 
-                case DeliveryStatus.EN_RUTA:
+                case DeliveryStatus.InProgress:
                     this.CancelButton.IsVisible = false;
                     this.PendingOrInProgress.IsVisible = true;
                     this.Rated.IsVisible = false;
@@ -65,7 +65,7 @@ namespace SyraLix.Cross.Pages
 
                 // Pending shares the "must be delivered" message with in-route, but is the only
                 // status that keeps cancel available.
-                case DeliveryStatus.PENDIENTE:
+                case DeliveryStatus.Pending:
                     this.PendingOrInProgress.IsVisible = true;
                     this.Rated.IsVisible = false;
                     this.Delivered.IsVisible = false;

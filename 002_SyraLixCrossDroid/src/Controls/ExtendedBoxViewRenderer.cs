@@ -4,6 +4,8 @@ using SyraLix.Cross.Controls;
 using Android.Graphics;
 using Android.Views;
 
+[assembly: ExportRenderer(typeof(ExtendedBoxView), typeof(SyraLix.Cross.Droid.Controls.ExtendedBoxViewRenderer))]
+
 namespace SyraLix.Cross.Droid.Controls
 {
     public class ExtendedBoxViewRenderer : BoxRenderer

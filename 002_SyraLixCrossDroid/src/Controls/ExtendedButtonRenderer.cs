@@ -4,6 +4,8 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using SyraLix.Cross.Controls;
 
+[assembly: ExportRenderer(typeof(ExtendedButton), typeof(SyraLix.Cross.Droid.Controls.ExtendedButtonRenderer))]
+
 namespace SyraLix.Cross.Droid.Controls
 {
     public class ExtendedButtonRenderer : ButtonRenderer

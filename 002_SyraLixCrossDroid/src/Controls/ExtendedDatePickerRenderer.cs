@@ -1,6 +1,8 @@
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 
+[assembly: ExportRenderer(typeof(DatePicker), typeof(SyraLix.Cross.Droid.Controls.ExtendedDatePickerRenderer))]
+
 namespace SyraLix.Cross.Droid.Controls
 {
     public class ExtendedDatePickerRenderer : DatePickerRenderer

@@ -4,6 +4,8 @@ using SyraLix.Cross.Controls;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 
+[assembly: ExportRenderer(typeof(ExtendedImage), typeof(SyraLix.Cross.Droid.Controls.ExtendedImageRenderer))]
+
 namespace SyraLix.Cross.Droid.Controls
 {
     public class ExtendedImageRenderer : ImageRenderer

@@ -7,6 +7,8 @@ using Android.Content;
 using Android.Support.V4.Content;
 using Android.Widget;
 
+[assembly: ExportRenderer(typeof(Label), typeof(SyraLix.Cross.Droid.Controls.ExtendedLabelRenderer))]
+
 namespace SyraLix.Cross.Droid.Controls
 {
     public class ExtendedLabelRenderer : LabelRenderer

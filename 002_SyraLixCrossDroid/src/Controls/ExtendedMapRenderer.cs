@@ -6,6 +6,8 @@ using Xamarin.Forms.Maps.Android;
 using Android.Runtime;
 using Xamarin.Forms.Maps;
 
+[assembly: ExportRenderer(typeof(ExtendedMap), typeof(SyraLix.Cross.Droid.Controls.ExtendedMapRenderer))]
+
 namespace SyraLix.Cross.Droid.Controls
 {
     public class ExtendedMapRenderer : MapRenderer, IOnMapReadyCallback

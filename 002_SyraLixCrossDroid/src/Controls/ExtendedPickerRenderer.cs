@@ -5,6 +5,8 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using SyraLix.Cross.Controls;
 
+[assembly: ExportRenderer(typeof(ExtendedPicker), typeof(SyraLix.Cross.Droid.Controls.ExtendedPickerRenderer))]
+
 namespace SyraLix.Cross.Droid.Controls
 {
     /// <summary>

@@ -2,6 +2,8 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using SyraLix.Cross.Controls;
 
+[assembly: ExportRenderer(typeof(ExtendedSwitch), typeof(SyraLix.Cross.Droid.Controls.ExtendedSwitchRenderer))]
+
 namespace SyraLix.Cross.Droid.Controls
 {
     public class ExtendedSwitchRenderer : SwitchRenderer

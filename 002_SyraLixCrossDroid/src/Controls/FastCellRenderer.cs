@@ -8,6 +8,8 @@ using SyraLix.Cross.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportCell(typeof(FastCell), typeof(SyraLix.Cross.Droid.Controls.FastCellRenderer))]
+
 namespace SyraLix.Cross.Droid.Controls
 {
     public class FastCellRenderer : ViewCellRenderer

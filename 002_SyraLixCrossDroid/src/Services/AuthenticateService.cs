@@ -1,19 +1,19 @@
 using System;
 using System.Threading.Tasks;
 using SyraLix.Logic.Contracts;
-using SyraLix.Logic.Dtos;
 using SyraLix.Logic.Helpers;
 using SyraLix.Logic.Models;
 using CommonServiceLocator;
 using Microsoft.WindowsAzure.MobileServices;
 using Xamarin.Auth;
 using Xamarin.Forms;
-using SyraLix.Logic.Constants;
 using System.Net.Http;
 using Android.App;
 using Android.Content;
 using Android.Webkit;
 using Android.OS;
+
+[assembly: Xamarin.Forms.Dependency(typeof(SyraLix.Cross.Droid.Services.AuthenticateService))]
 
 namespace SyraLix.Cross.Droid.Services
 {

@@ -1,6 +1,8 @@
 using Android.OS;
 using SyraLix.Logic.Contracts;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SyraLix.Cross.Droid.Services.DeviceService))]
+
 namespace SyraLix.Cross.Droid.Services
 {
     public class DeviceService : IDeviceService

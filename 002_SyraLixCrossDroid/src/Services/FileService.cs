@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO.Compression;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SyraLix.Cross.Droid.Services.FileService))]
+
 namespace SyraLix.Cross.Droid.Services
 {
     /// <summary>

@@ -2,6 +2,8 @@ using Android.Content;
 using SyraLix.Logic.Contracts;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SyraLix.Cross.Droid.Services.SocialService))]
+
 namespace SyraLix.Cross.Droid.Services
 {
     public class SocialService : ISocialService

@@ -6,6 +6,8 @@ using System.IO;
 using Xamarin.Forms;
 using SQLite.Net.Platform.XamarinAndroid;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SyraLix.Droid.Services.DbConnectionService))]
+
 namespace SyraLix.Droid.Services
 {
     public class DbConnectionService : IDbConnectionService

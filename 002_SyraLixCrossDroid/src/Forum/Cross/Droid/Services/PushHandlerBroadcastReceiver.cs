@@ -14,6 +14,8 @@ using SyraLix.Logic.Contracts;
 using CommonServiceLocator;
 using Newtonsoft.Json;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Forum.Cross.Droid.Services.NotificationService))]
+
 namespace Forum.Cross.Droid.Services
 {
     /// <summary>
