@@ -279,7 +279,6 @@ namespace SyraLix.Device
         // ----- reading the screen (on the UI thread) -----
 
         StringBuilder sb;
-        bool renderAll;
 
         static IEnumerable<Page> Chain()
         {
@@ -329,7 +328,7 @@ namespace SyraLix.Device
             {
                 var d = dialogs[0];
                 Line($"dialog ({d.Kind}): {Join(" - ", d.Title, d.Message)}");
-                Line("  " + string.Join("  ", d.Buttons.Select(b => Number("dialog", b, d) + " " + b)) + (d.Kind == "prompt" ? "   (answer TEXT)" : ""));
+                Line(d.Kind == "prompt" ? "  (answer TEXT, or back to cancel)" : "  " + string.Join("  ", d.Buttons.Select(b => Number("dialog", b, d) + " " + b)));
                 if (dialogs.Count > 1) Line($"  ({dialogs.Count - 1} more dialog(s) waiting)");
             }
             var text = sb.ToString();
@@ -388,12 +387,12 @@ namespace SyraLix.Device
                 case ImageButton ib: Put(Number("button", Source(ib.Source), ib) + " <" + Source(ib.Source) + ">" + Off(ib)); return;
                 case Entry en:
                     var shown = en.IsPassword && !string.IsNullOrEmpty(en.Text) ? "****" : en.Text;
-                    Put(Number("entry", en.Placeholder, en) + $" entry \"{en.Placeholder}\": {shown}" + Off(en));
+                    Put(Number("entry", en.Placeholder, en) + " entry" + Quoted(en.Placeholder) + ": " + shown + Off(en));
                     return;
-                case SearchBar s: Put(Number("search", s.Placeholder, s) + $" search \"{s.Placeholder}\": {s.Text}" + Off(s)); return;
-                case Editor ed: Put(Number("editor", ed.Placeholder, ed) + $" editor \"{ed.Placeholder}\": {ed.Text}" + Off(ed)); return;
+                case SearchBar s: Put(Number("search", s.Placeholder, s) + " search" + Quoted(s.Placeholder) + ": " + s.Text + Off(s)); return;
+                case Editor ed: Put(Number("editor", ed.Placeholder, ed) + " editor" + Quoted(ed.Placeholder) + ": " + ed.Text + Off(ed)); return;
                 case Picker pk:
-                    Put(Number("picker", pk.Title, pk) + $" picker \"{pk.Title}\": " + Items(PickerItems(pk), pk.SelectedIndex) + Off(pk));
+                    Put(Number("picker", pk.Title, pk) + " picker" + Quoted(pk.Title) + ": " + Items(PickerItems(pk), pk.SelectedIndex) + Off(pk));
                     return;
                 case DatePicker dp: Put(Number("date", "date", dp) + " date: " + dp.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + Off(dp)); return;
                 case TimePicker tp: Put(Number("time", "time", tp) + " time: " + tp.Time.ToString(@"hh\:mm", CultureInfo.InvariantCulture) + Off(tp)); return;
@@ -507,6 +506,8 @@ namespace SyraLix.Device
         }
 
         static string Pos(Position p) => string.Format(CultureInfo.InvariantCulture, "({0:0.#####}, {1:0.#####})", p.Latitude, p.Longitude);
+
+        static string Quoted(string s) => string.IsNullOrEmpty(s) ? "" : " \"" + s + "\"";
 
         static string Join(string sep, params string[] parts) => string.Join(sep, parts.Where(p => !string.IsNullOrEmpty(p)));
 

@@ -167,7 +167,7 @@ namespace SyraLix.Cross.Services
             }
             // Runs for every key, including unknown ones; SelectMenuItem leaves the selection
             // unchanged when no menu item matches.
-            this.SelectMenuItem(pageKey);
+            this.SelectMenuItem(this.CurrentPageKey);
         }
 
         private void SelectMenuItem(string pageKey)

@@ -344,6 +344,7 @@ namespace SyraLix.Logic.Helpers
             deliveryViewModel.ClientId = delivery.ClientId;
             deliveryViewModel.DeliveryCost = delivery.DeliveryCost;
             deliveryViewModel.DeliveryDateTime = delivery.DeliveryDateTime;
+            deliveryViewModel.SentAt = delivery.SentAt;
             deliveryViewModel.TotalDiscounts = delivery.TotalDiscounts;
             // Employee and Address are read without a null check here, so this method expects a
             // delivery loaded with both.

@@ -57,7 +57,7 @@ namespace SyraLix.Logic.ViewModels
 
         public DateTime DeliveryDateTime { get; set; }
 
-        public DateTime SentAt { get; private set; }
+        public DateTime SentAt { get; internal set; }
 
         public double DeliveryCost { get; set; }
 
