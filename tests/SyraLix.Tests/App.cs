@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Threading;
+using SyraLix.Device;
+using SyraLix.Logic.ViewModels;
+using SyraLix.Stubs.Droid;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SyraLix.Tests
+{
+    /// <summary>
+    /// Starts the backend once for the run and the app as the device starts it, each test in an
+    /// app folder of its own.
+    /// </summary>
+    public static class App
+    {
+        public const string Root = "http://localhost:5080/";
+        private static readonly object Gate = new object();
+        private static bool backendUp;
+
+        public static readonly HttpClient Http = new HttpClient { BaseAddress = new Uri(Root) };
+
+        public static void Backend()
+        {
+            lock (Gate)
+            {
+                if (backendUp || Answers())
+                {
+                    backendUp = true;
+                    return;
+                }
+
+                var main = typeof(SyraLix.Backend.Store).Assembly.EntryPoint;
+                new Thread(() => main.Invoke(null, new object[] { new string[0] })) { IsBackground = true }.Start();
+                for (var i = 0; i < 300 && !Answers(); i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                backendUp = true;
+            }
+        }
+
+        private static bool Answers()
+        {
+            try
+            {
+                Http.GetAsync("api/settings").Result.Dispose();
+                return true;
+            }
+            catch (AggregateException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>A new install: an empty app folder, the app launched on it.</summary>
+        public static Phone Start(string folder = null)
+        {
+            Backend();
+            folder = folder ?? Path.Combine(Path.GetTempPath(), "syralix-tests", Guid.NewGuid().ToString("N"));
+            return Phone.Start(folder);
+        }
+
+        /// <summary>A new install on which the seeded client signs in.</summary>
+        public static Phone SignedIn(string email = "ana@example.com", string password = "Secreto123")
+        {
+            var phone = Start();
+            phone.Do("tap \"Iniciar sesión\"");
+            phone.Do("type 1 " + email);
+            phone.Do("type 2 " + password);
+            phone.Do("tap Aceptar");
+            return phone;
+        }
+
+        /// <summary>A new client, registered and signed in through the registration screen.</summary>
+        public static Phone Registered(out string email)
+        {
+            email = "c" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.com";
+            var phone = Start();
+            phone.Do("tap Registrarse");
+            phone.Do("type Nombre \"Cliente Prueba\"");
+            Fill(phone, email, "3001234567", "Clave123");
+            phone.Do("tap Aceptar");
+            return phone;
+        }
+
+        public static void Fill(Phone phone, string email, string phoneNumber, string password)
+        {
+            var entries = Numbers(phone.Screen(), "entry");
+            phone.Do("type " + entries[2] + " " + email);
+            phone.Do("type " + entries[3] + " " + phoneNumber);
+            phone.Do("type " + entries[4] + " " + password);
+            phone.Do("type " + entries[5] + " " + password);
+        }
+
+        /// <summary>The numbers of the screen's items of one kind, in order.</summary>
+        public static int[] Numbers(string screen, string kind) =>
+            Regex.Matches(screen, @"\[(\d+)\] " + kind).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+
+        /// <summary>The shared state, read on the app's thread.</summary>
+        public static T Shop<T>(Func<MainViewModel, T> read) =>
+            UiThread.Invoke(() => read(SyraLix.Cross.App.Locator.Main));
+
+        public static void Shop(Action<MainViewModel> act) =>
+            UiThread.Invoke(() => act(SyraLix.Cross.App.Locator.Main));
+
+        public static string Dialog => AndroidDevice.CurrentDialog?.Message;
+
+        public static string Admin(string path) =>
+            Http.PostAsync("admin/" + path, null).Result.Content.ReadAsStringAsync().Result;
+
+        public static string Get(string path) => Http.GetStringAsync(path).Result;
+    }
+}
