@@ -90,14 +90,17 @@ namespace SyraLix.Device
             phone.intentsSeen = AndroidDevice.ExternalIntents.Count;
             phone.notificationsSeen = AndroidDevice.Notifications.Count;
             phone.errorsSeen = AndroidDevice.Errors.Count;
+            var before = AndroidDevice.FormsApplication;
             AndroidDevice.Launch(head ?? DefaultHead);
+            // The splash starts the main activity from another thread: wait for the new app.
+            for (var end = DateTime.UtcNow + phone.Timeout; AndroidDevice.FormsApplication == before && DateTime.UtcNow < end;) Thread.Sleep(20);
             phone.WaitIdle();
             return phone;
         }
 
-        /// <summary>Waits until the UI thread and background work are idle, no HTTP request is
-        /// on its way, no progress dialog shows (unless a dialog waits for the user) and the screen
-        /// stays the same for 300 ms.</summary>
+        /// <summary>Waits until the UI thread and background work are idle, the app shows a page,
+        /// no HTTP request is on its way, no progress dialog shows (unless a dialog waits for the user) and the screen
+        /// stays the same for 300 ms with no background work queued.</summary>
         public bool WaitIdle()
         {
             var end = DateTime.UtcNow + Timeout;
@@ -105,10 +108,10 @@ namespace SyraLix.Device
             while (DateTime.UtcNow < end)
             {
                 UiThread.WaitIdle(end - DateTime.UtcNow);
-                var waiting = AndroidDevice.CurrentDialog == null && (AndroidDevice.IsProgressShowing || HttpWatch.InFlight > 0);
+                var waiting = AndroidDevice.CurrentDialog == null && (AndroidDevice.IsProgressShowing || HttpWatch.InFlight > 0 || OnUi(() => AndroidDevice.FormsApplication?.MainPage == null));
                 if (waiting) { last = null; Thread.Sleep(20); continue; }
                 var text = OnUi(() => Render(false));
-                if (text == last) return LastWaitSettled = true;
+                if (text == last && ThreadPool.PendingWorkItemCount == 0) return LastWaitSettled = true;
                 last = text;
                 Thread.Sleep(300);
             }

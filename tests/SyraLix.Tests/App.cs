@@ -84,24 +84,28 @@ namespace SyraLix.Tests
             email = "c" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.com";
             var phone = Start();
             phone.Do("tap Registrarse");
-            phone.Do("type Nombre \"Cliente Prueba\"");
-            Fill(phone, email, "3001234567", "Clave123");
-            phone.Do("tap Aceptar");
+            Register(phone, "Cliente Prueba", email, "3001234567", "Clave123");
             return phone;
         }
 
-        public static void Fill(Phone phone, string email, string phoneNumber, string password)
+        /// <summary>Fills the registration screen and accepts it.</summary>
+        public static void Register(Phone phone, string name, string email, string phoneNumber, string password)
         {
-            var entries = Numbers(phone.Screen(), "entry");
-            phone.Do("type " + entries[2] + " " + email);
-            phone.Do("type " + entries[3] + " " + phoneNumber);
-            phone.Do("type " + entries[4] + " " + password);
-            phone.Do("type " + entries[5] + " " + password);
+            phone.Do("type 1 " + name);
+            phone.Do("type 2 " + email);
+            phone.Do("type 3 " + phoneNumber);
+            phone.Do("type 4 " + password);
+            phone.Do("type 5 " + password);
+            phone.Do("tap Aceptar");
         }
 
         /// <summary>The numbers of the screen's items of one kind, in order.</summary>
         public static int[] Numbers(string screen, string kind) =>
             Regex.Matches(screen, @"\[(\d+)\] " + kind).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+
+        /// <summary>The number of the first item numbered after a text of the screen.</summary>
+        public static int Next(string screen, string text) =>
+            int.Parse(Regex.Match(screen.Substring(screen.IndexOf(text)), @"\[(\d+)\]").Groups[1].Value);
 
         /// <summary>The shared state, read on the app's thread.</summary>
         public static T Shop<T>(Func<MainViewModel, T> read) =>
@@ -110,7 +114,19 @@ namespace SyraLix.Tests
         public static void Shop(Action<MainViewModel> act) =>
             UiThread.Invoke(() => act(SyraLix.Cross.App.Locator.Main));
 
-        public static string Dialog => AndroidDevice.CurrentDialog?.Message;
+        /// <summary>The message of the dialog shown, waiting a moment for one to come.</summary>
+        public static string Dialog
+        {
+            get
+            {
+                for (var i = 0; i < 50 && AndroidDevice.CurrentDialog == null; i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                return AndroidDevice.CurrentDialog?.Message;
+            }
+        }
 
         public static string Admin(string path) =>
             Http.PostAsync("admin/" + path, null).Result.Content.ReadAsStringAsync().Result;
