@@ -78,6 +78,18 @@ namespace SyraLix.Tests
             return phone;
         }
 
+        /// <summary>Waits (up to 10 s) until the screen shows the text.</summary>
+        public static Phone WaitFor(Phone phone, string text)
+        {
+            for (var i = 0; i < 100 && !phone.Screen().Contains(text); i++)
+            {
+                Thread.Sleep(100);
+                phone.WaitIdle();
+            }
+
+            return phone;
+        }
+
         /// <summary>A new client, registered and signed in through the registration screen.</summary>
         public static Phone Registered(out string email)
         {

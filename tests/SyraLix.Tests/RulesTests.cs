@@ -16,6 +16,7 @@ namespace SyraLix.Tests
         {
             App.Shop(m =>
             {
+                m.ShoppingCart.IsCouponApplied = false;
                 m.ShoppingCart.Coupon = coupon;
                 m.ShoppingCart.ApplyCoupon();
             });

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using SyraLix.Logic.Enumerations;
 using System;
 using System.Collections.Generic;
@@ -47,6 +48,7 @@ namespace SyraLix.Logic.Models
         /// <summary>
         /// Can only be set from inside this assembly; other code reads it only.
         /// </summary>
+        [JsonProperty]
         public DateTime SentAt { get; internal set; }
     }
 }
