@@ -63,19 +63,23 @@ namespace SyraLix.Tests
         public static Phone Start(string folder = null)
         {
             Backend();
-            folder = folder ?? Path.Combine(Path.GetTempPath(), "syralix-tests", Guid.NewGuid().ToString("N"));
-            return Phone.Start(folder);
+            var fresh = folder == null;
+            var phone = Phone.Start(folder ?? Path.Combine(Path.GetTempPath(), "syralix-tests", Guid.NewGuid().ToString("N")));
+
+            // The app's file and database work runs off the UI thread, where the device does not
+            // see it: a new install waits for the login screen.
+            return fresh ? WaitFor(phone, "<Registrarse>") : phone;
         }
 
         /// <summary>A new install on which the seeded client signs in.</summary>
-        public static Phone SignedIn(string email = "ana@example.com", string password = "Secreto123")
+        public static Phone SignedIn()
         {
             var phone = Start();
             phone.Do("tap \"Iniciar sesión\"");
-            phone.Do("type 1 " + email);
-            phone.Do("type 2 " + password);
+            phone.Do("type 1 ana@example.com");
+            phone.Do("type 2 Secreto123");
             phone.Do("tap Aceptar");
-            return phone;
+            return WaitFor(phone, "<+>");
         }
 
         /// <summary>Waits (up to 10 s) until the screen shows the text.</summary>
@@ -97,7 +101,7 @@ namespace SyraLix.Tests
             var phone = Start();
             phone.Do("tap Registrarse");
             Register(phone, "Cliente Prueba", email, "3001234567", "Clave123");
-            return phone;
+            return WaitFor(phone, "Agregar dirección");
         }
 
         /// <summary>Fills the registration screen and accepts it.</summary>

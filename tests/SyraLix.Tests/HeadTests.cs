@@ -40,7 +40,7 @@ namespace SyraLix.Tests
 
             phone.Do("map 4.65 -74.05");
             Assert.Equal(4.65, App.Shop(m => m.SelectedAddress.Latitude), 5);
-            phone.Do("pick 2 Carrera");
+            phone.Do("pick " + App.Numbers(phone.Screen(), "picker")[0] + " Carrera");
             Assert.Equal("Carrera", App.Shop(m => m.SelectedAddress.StreetType?.ToString()));
 
             phone = App.SignedIn();

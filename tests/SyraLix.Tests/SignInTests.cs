@@ -32,7 +32,11 @@ namespace SyraLix.Tests
         [Fact]
         public void WrongPasswordShowsTheServersMessage()
         {
-            var phone = App.SignedIn(password: "Equivocada1");
+            var phone = App.Start();
+            phone.Do("tap \"Iniciar sesión\"");
+            phone.Do("type 1 ana@example.com");
+            phone.Do("type 2 Equivocada1");
+            phone.Do("tap Aceptar");
 
             Assert.Equal("El correo o la contraseña no son correctos.", App.Dialog);
             phone.Do("answer ok");
