@@ -66,12 +66,7 @@ namespace SyraLix.Device
         }
 
         /// <summary>The Android head (SyraLix.Cross.Droid).</summary>
-        public static Assembly DefaultHead =>
-#if DEVCHECK
-            Assembly.Load("DevCheck.Head");
-#else
-            typeof(SyraLix.Cross.Droid.MainActivity).Assembly;
-#endif
+        public static Assembly DefaultHead => typeof(SyraLix.Cross.Droid.MainActivity).Assembly;
 
         /// <summary>Uses the app folder (when given), launches the head (default: the Android head)
         /// as the launcher would and waits until it is idle. Started again, it first finishes
