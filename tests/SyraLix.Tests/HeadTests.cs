@@ -63,12 +63,7 @@ namespace SyraLix.Tests
         public void TheBackKeyIsBlockedOnTheConfirmationPage()
         {
             var phone = Client();
-            phone.Do("tap 6");
-            phone.Do("tap Carrito");
-            phone.Do("tap Continuar");
-            App.WaitFor(phone, "<Elegir>");
-            phone.Do("tap Elegir");
-            phone.Do("tap \"Hacer pedido\"");
+            Order(phone);
 
             Assert.True(AndroidDevice.PressKey(Keycode.Back));
             phone.Do("back");

@@ -45,9 +45,8 @@ namespace SyraLix.Tests
             return message;
         }
 
-        /// <summary>Orders one orange juice in the first slot, waits out the confirmation and
-        /// opens "Mis pedidos"; returns the order's id.</summary>
-        internal static string PlaceOrder(Phone phone)
+        /// <summary>Orders one orange juice in the first slot; the confirmation shows.</summary>
+        internal static void Order(Phone phone)
         {
             phone.Do("tap 6");
             phone.Do("tap Carrito");
@@ -55,6 +54,13 @@ namespace SyraLix.Tests
             App.WaitFor(phone, "<Elegir>");
             phone.Do("tap Elegir");
             phone.Do("tap \"Hacer pedido\"");
+        }
+
+        /// <summary>Orders, waits out the confirmation and opens "Mis pedidos"; returns the
+        /// order's id.</summary>
+        internal static string PlaceOrder(Phone phone)
+        {
+            Order(phone);
             phone.Do("wait 6");
             phone.Do("menu");
             phone.Do("tap \"Mis pedidos\"");
