@@ -68,6 +68,8 @@ namespace SyraLix.Tests
             Assert.True(AndroidDevice.PressKey(Keycode.Back));
             phone.Do("back");
             Assert.Contains("Pedido confirmado", phone.Screen());
+            phone.Do("wait 6"); // the page's own return, before the next test's app starts
+            Assert.Contains("Categorías", phone.Screen());
         }
     }
 }
