@@ -62,11 +62,14 @@ namespace SyraLix.Stubs.Droid
         /// <summary>Runs the action on the UI thread and waits; exceptions reach the caller.</summary>
         public static void Invoke(Action action) => Invoke<object>(() => { action(); return null; });
 
-        public static T Invoke<T>(Func<T> func)
+        /// <summary>Runs the function on the UI thread and waits for its result; with a timeout, a
+        /// UI thread blocked for all of it throws TimeoutException instead of hanging the caller.</summary>
+        public static T Invoke<T>(Func<T> func, TimeSpan? timeout = null)
         {
             if (IsCurrent) return func();
             var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
             Post(() => { try { tcs.SetResult(func()); } catch (Exception e) { tcs.SetException(e); } });
+            if (timeout != null && !tcs.Task.Wait(timeout.Value)) throw new TimeoutException("the app's UI thread is blocked");
             return tcs.Task.GetAwaiter().GetResult();
         }
 

@@ -13,7 +13,6 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Threading.Tasks;
 using Keycode = Android.Views.Keycode;
 using SyraLix.Stubs.Droid;
 using Xamarin.Forms;
@@ -535,13 +534,6 @@ namespace SyraLix.Device
 
         /// <summary>Runs on the UI thread; a UI thread blocked for the whole timeout is reported
         /// instead of hanging the device.</summary>
-        T OnUi<T>(Func<T> func)
-        {
-            if (UiThread.IsCurrent) return func();
-            var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
-            UiThread.Post(() => { try { tcs.SetResult(func()); } catch (Exception e) { tcs.SetException(e); } });
-            if (!tcs.Task.Wait(Timeout)) throw new TimeoutException("the app's UI thread is blocked");
-            return tcs.Task.GetAwaiter().GetResult();
-        }
+        T OnUi<T>(Func<T> func) => UiThread.Invoke(func, Timeout);
     }
 }

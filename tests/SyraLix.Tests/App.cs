@@ -130,12 +130,12 @@ namespace SyraLix.Tests
         public static void Shop(Action<MainViewModel> act) =>
             UiThread.Invoke(() => act(SyraLix.Cross.App.Locator.Main));
 
-        /// <summary>The message of the dialog shown, waiting a moment for one to come.</summary>
+        /// <summary>The message of the dialog shown, waiting (up to 10 s) for one to come.</summary>
         public static string Dialog
         {
             get
             {
-                for (var i = 0; i < 50 && AndroidDevice.CurrentDialog == null; i++)
+                for (var i = 0; i < 100 && AndroidDevice.CurrentDialog == null; i++)
                 {
                     Thread.Sleep(100);
                 }

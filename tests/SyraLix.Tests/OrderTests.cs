@@ -39,7 +39,6 @@ namespace SyraLix.Tests
         /// it and returns its message.</summary>
         internal static string Answer(Phone phone, string button)
         {
-            for (var i = 0; i < 100 && App.Dialog == null; i++) Thread.Sleep(100);
             var message = App.Dialog;
             phone.Do("answer " + button);
             return message;

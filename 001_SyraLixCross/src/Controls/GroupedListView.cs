@@ -9,7 +9,7 @@ namespace SyraLix.Cross.Controls
     /// <summary>
     /// A list that shows a flat collection (Items) in groups made by ItemsToKeyedListConverter with
     /// GroupBy as its parameter ("ProductsByCategory", "Notifications", ...). The groups are made
-    /// again whenever the collection changes, so a catalogue filled after the page opened shows.
+    /// again after the collection changes, so a catalogue filled after the page opened shows.
     /// </summary>
     public class GroupedListView : ListView
     {
@@ -22,6 +22,8 @@ namespace SyraLix.Cross.Controls
                 propertyChanged: (bindable, oldValue, newValue) => ((GroupedListView)bindable).Regroup());
 
         private static readonly ItemsToKeyedListConverter Converter = new ItemsToKeyedListConverter();
+
+        private bool isRegroupPending;
 
         public GroupedListView()
         {
@@ -59,7 +61,19 @@ namespace SyraLix.Cross.Controls
 
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            this.Regroup();
+            // A catalogue is cleared and filled item by item in one go: the groups are made once,
+            // after the whole fill, not again for each item.
+            if (this.isRegroupPending)
+            {
+                return;
+            }
+
+            this.isRegroupPending = true;
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                this.isRegroupPending = false;
+                this.Regroup();
+            });
         }
 
         private void Regroup()

@@ -1,20 +1,9 @@
-using Xamarin.Forms;
-
 namespace SyraLix.Cross.Pages
 {
-    public partial class RecoveryPasswordAndroidPage : ContentPage
+    /// <summary>
+    /// The password recovery page that NavigationService opens on Android: the same form.
+    /// </summary>
+    public class RecoveryPasswordAndroidPage : RecoveryPasswordPage
     {
-        public RecoveryPasswordAndroidPage()
-        {
-            this.InitializeComponent();
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            // The e-mail of the sign-in form is kept; only the old messages are cleared.
-            App.Locator.Main.User.ValidationErrors.Clear();
-            App.Locator.Main.CloseProductDetail();
-        }
     }
 }
