@@ -126,5 +126,32 @@ namespace SyraLix.Tests
             Assert.Contains("== Mis pedidos ==", phone.Screen());
             Assert.Equal(new[] { "Orders" }, App.Shop(m => m.MenuItems.Where(i => i.IsSelected).Select(i => i.PageKey).ToArray()));
         }
+
+        [Fact]
+        public void GoingBackMakesThePageShownTheCurrentOneForSignInSearchAndTheMenu()
+        {
+            var phone = App.Start();
+            phone.Do("tap \"Iniciar sesión\"");
+            phone.Do("tap \"Aun No Estoy Registrado\"");
+            phone.Do("back");
+            phone.Do("type 1 ana@example.com");
+            phone.Do("type 2 Secreto123");
+            phone.Do("tap Aceptar");
+            App.WaitFor(phone, "<+>");
+
+            phone.Do("tap " + App.Next(phone.Screen(), "-- Bebidas"));
+            phone.Do("tap " + App.Next(phone.Screen(), "-- Jugos"));
+            phone.Do("back");
+            phone.Do("back");
+            phone.Do("type 2 leche");
+            phone.Do("tap Buscar");
+
+            Assert.Contains("Leche entera", phone.Screen());
+            phone.Do("menu");
+            phone.Do("tap \"Mis pedidos\"");
+            phone.Do("back");
+            phone.Do("back");
+            Assert.Equal(new[] { "Categories" }, App.Shop(m => m.MenuItems.Where(i => i.IsSelected).Select(i => i.PageKey).ToArray()));
+        }
     }
 }

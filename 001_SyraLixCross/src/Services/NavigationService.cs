@@ -1,5 +1,6 @@
 namespace SyraLix.Cross.Services
 {
+    using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
     using Logic.Contracts;
@@ -16,6 +17,11 @@ namespace SyraLix.Cross.Services
     public class NavigationService : INavigationService
     {
         private IFileService fileService;
+        /// <summary>
+        /// The key each page of the navigation stack was opened with, so that going back restores
+        /// the key of the page popped to.
+        /// </summary>
+        private readonly Dictionary<Page, string> pageKeys = new Dictionary<Page, string>();
         public string CurrentPageKey { get; private set; }
         public bool DisableBack { get; private set; }
 
@@ -165,8 +171,18 @@ namespace SyraLix.Cross.Services
                 default:
                     break;
             }
+            App.Navigator.Popped -= this.OnPopped;
+            App.Navigator.Popped += this.OnPopped;
+            this.pageKeys[App.Navigator.CurrentPage] = this.CurrentPageKey;
             // Runs for every key, including unknown ones; SelectMenuItem leaves the selection
             // unchanged when no menu item matches.
+            this.SelectMenuItem(this.CurrentPageKey);
+        }
+
+        private void OnPopped(object sender, NavigationEventArgs e)
+        {
+            this.pageKeys.Remove(e.Page);
+            this.CurrentPageKey = this.pageKeys[((NavigationPage)sender).CurrentPage];
             this.SelectMenuItem(this.CurrentPageKey);
         }
 
@@ -209,6 +225,7 @@ namespace SyraLix.Cross.Services
 
         private void SetMainPage(string pageName)
         {
+            this.pageKeys.Clear();
             switch (pageName)
             {
                 case "Start":
