@@ -138,6 +138,27 @@ namespace SyraLix.Tests
         }
 
         [Fact]
+        public void ADeliveryCouponAppliedInTheCartIsWorkedOutAgainstTheSlotChosenAfterIt()
+        {
+            var phone = Client();
+            phone.Do("tap 6");
+            phone.Do("tap Carrito");
+            phone.Do("type Cupón DOMICILIO");
+            phone.Do("tap Aplicar");
+            phone.Do("tap Continuar");
+            App.WaitFor(phone, "<Elegir>");
+            phone.Do("tap " + App.Numbers(phone.Screen(), "<Elegir>")[2]); // $ 2,500
+            Assert.Contains("Descuentos: $ 2,500", phone.Screen());
+            Assert.Contains("Domicilio: $ 0", phone.Screen());
+
+            phone.Do("tap \"Hacer pedido\"");
+            var order = Api($"api/clients/{App.Shop(m => m.User.Id)}/deliveries")[0];
+            Assert.Equal(2500, order.GetProperty("totalDiscounts").GetDouble());
+            Assert.Equal(0, order.GetProperty("deliveryCost").GetDouble());
+            phone.Do("wait 6");
+        }
+
+        [Fact]
         public void OrdersListTheClientsOrdersAndOneOpensWithItsTabs()
         {
             var phone = Client();

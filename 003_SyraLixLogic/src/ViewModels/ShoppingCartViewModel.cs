@@ -37,6 +37,10 @@ namespace SyraLix.Logic.ViewModels
         double deliveryCost;
         double deliveryDiscount;
         double orderValueDiscount;
+        /// <summary>
+        /// The coupon applied last, so that a delivery discount follows the slot chosen after it.
+        /// </summary>
+        Promotion promotion;
         #endregion
         #region Properties
 
@@ -351,7 +355,7 @@ namespace SyraLix.Logic.ViewModels
             //Si no hay productos promocionados entonces este debe estar en cero
             this.RemoveCoupon();
 
-            var promotion = response.Coupon;
+            var promotion = this.promotion = response.Coupon;
             var isPercentage = promotion.Type == DiscountType.Percentage;
             switch (promotion.Scope)
             {
@@ -362,8 +366,7 @@ namespace SyraLix.Logic.ViewModels
                     }
                     break;
                 case DiscountScope.Delivery:
-                    // Capped at the current delivery cost, so delivery cannot go below free.
-                    this.DeliveryDiscount = Math.Min(isPercentage ? this.deliveryCost * promotion.Value / 100 : promotion.Value, this.deliveryCost);
+                    this.ApplyDeliveryDiscount();
                     break;
                 case DiscountScope.OrderValue:
                     this.OrderValueDiscount = isPercentage ? this.SubTotal * promotion.Value / 100 : promotion.Value;
@@ -386,6 +389,23 @@ namespace SyraLix.Logic.ViewModels
             this.DeliveryDateTime = startingDateTime.AddMinutes(DateTime.Now.Minute);
             this.EffortPoints = deliveryCost.EffortPoints;
             this.deliveryCost = deliveryCost.Cost;
+            if (this.IsCouponApplied && this.promotion.Scope == DiscountScope.Delivery)
+            {
+                this.ApplyDeliveryDiscount();
+            }
+
+            this.RaisePropertyChanged("DeliveryCost");
+            this.RaisePropertyChanged("Discounts");
+            this.RaisePropertyChanged("Total");
+        }
+
+        /// <summary>
+        /// Capped at the current delivery cost, so delivery cannot go below free.
+        /// </summary>
+        private void ApplyDeliveryDiscount()
+        {
+            var isPercentage = this.promotion.Type == DiscountType.Percentage;
+            this.DeliveryDiscount = Math.Min(isPercentage ? this.deliveryCost * this.promotion.Value / 100 : this.promotion.Value, this.deliveryCost);
         }
 
         public ICommand RemoveCouponCommand
