@@ -141,7 +141,8 @@ app.MapPut("/api/deliveries/{id}/ratings", async (string id, HttpRequest request
 app.MapGet("/api/deliveries/{id}/notifications", (string id) => Ok(store.DeliveryNotifications(id)));
 
 // Staff: moves an order on the way the shop's staff would (no token asked)
-app.MapPost("/admin/deliveries/{id}/status/{status:int}", (string id, int status) => Ok(store.StaffChangesStatus(id, status)));
+// {number} is the order's number that the app shows ("Pedido 1005")
+app.MapPost("/admin/deliveries/{number}/status/{status:int}", (string number, int status) => Ok(store.StaffChangesStatus(number, status)));
 
 // Identity stand-in for the Facebook sign-in
 app.MapGet("/oauth/authorize", (string? client_id, string? redirect_uri, string? response_type, string? email, string? state) =>

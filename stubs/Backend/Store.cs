@@ -417,11 +417,11 @@ public class Store
         }
     }
 
-    public object StaffChangesStatus(string id, int status)
+    public object StaffChangesStatus(string number, int status)
     {
         lock (gate)
         {
-            var delivery = Find(id);
+            var delivery = deliveries.FirstOrDefault(d => d.DeliverySecondaryId == number) ?? throw NotFound("El pedido no existe.");
             if (!Enum.IsDefined(typeof(DeliveryStatus), status))
                 throw Bad("Estado desconocido: use 1 (pendiente), 2 (en camino), 3 (cancelado) o 4 (entregado).", Codes.Status);
             if (delivery.Status is DeliveryStatus.Cancelled or DeliveryStatus.Delivered)

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Text.Json;
 using System.Threading;
 using SyraLix.Device;
+using SyraLix.Stubs.Droid;
 using Xunit;
 
 namespace SyraLix.Tests
@@ -66,6 +67,10 @@ namespace SyraLix.Tests
             App.WaitFor(phone, "<Ver>");
             return App.Shop(m => m.Deliveries[0].Id);
         }
+
+        /// <summary>Moves the newest order on as the staff would, by the number the app shows.</summary>
+        static void MoveOn(int status) =>
+            App.Admin($"deliveries/{App.Shop(m => m.Deliveries[0].DeliverySecondaryId)}/status/{status}");
 
         static void OpenOrder(Phone phone)
         {
@@ -147,14 +152,16 @@ namespace SyraLix.Tests
             phone.Do("tap Aplicar");
             phone.Do("tap Continuar");
             App.WaitFor(phone, "<Elegir>");
-            phone.Do("tap " + App.Numbers(phone.Screen(), "<Elegir>")[2]); // $ 2,500
-            Assert.Contains("Descuentos: $ 2,500", phone.Screen());
-            Assert.Contains("Domicilio: $ 0", phone.Screen());
+            phone.Do("tap " + App.Numbers(phone.Screen(), "<Elegir>").Last()); // the cheapest slot free
+            var cost = App.Shop(m => m.DeliveryTimes.Last().Cost.Cost);
+            var discount = Math.Min(4000, cost); // DOMICILIO: $ 4,000 off, capped at the slot's cost
+            Assert.Contains($"Descuentos: $ {discount:#,0}", phone.Screen());
+            Assert.Contains($"Domicilio: $ {cost - discount:#,0}", phone.Screen());
 
             phone.Do("tap \"Hacer pedido\"");
             var order = Api($"api/clients/{App.Shop(m => m.User.Id)}/deliveries")[0];
-            Assert.Equal(2500, order.GetProperty("totalDiscounts").GetDouble());
-            Assert.Equal(0, order.GetProperty("deliveryCost").GetDouble());
+            Assert.Equal(discount, order.GetProperty("totalDiscounts").GetDouble());
+            Assert.Equal(cost - discount, order.GetProperty("deliveryCost").GetDouble());
             phone.Do("wait 6");
         }
 
@@ -201,7 +208,7 @@ namespace SyraLix.Tests
         {
             var phone = Client();
             var id = PlaceOrder(phone);
-            App.Admin($"deliveries/{id}/status/4");
+            MoveOn(4);
             OpenOrder(phone);
             phone.Do("tap Calificar");
 
@@ -217,13 +224,30 @@ namespace SyraLix.Tests
         }
 
         [Fact]
+        public void ACommentOnTheOrderIsWrittenToTheShopsAddressWithNothingOpenedBefore()
+        {
+            var phone = Client();
+            PlaceOrder(phone);
+            OpenOrder(phone);
+            phone.Do("tap Calificar");
+            var seen = AndroidDevice.ExternalIntents.Count;
+            phone.Do("tap \"Añadir Comentario\"");
+            for (var i = 0; i < 50 && AndroidDevice.ExternalIntents.Count == seen; i++)
+            {
+                Thread.Sleep(100);
+            }
+
+            Assert.Contains("servicio@syralix.example", AndroidDevice.ExternalIntents.Last().ToString());
+        }
+
+        [Fact]
         public void OrderNotificationsShowNewestFirst()
         {
             var phone = Client();
-            var id = PlaceOrder(phone);
-            App.Admin($"deliveries/{id}/status/2");
+            PlaceOrder(phone);
+            MoveOn(2);
             Thread.Sleep(20);
-            App.Admin($"deliveries/{id}/status/4");
+            MoveOn(4);
             OpenOrder(phone);
             phone.Do("tap Notificaciones");
             phone.Do("tap Actualizar");
@@ -239,8 +263,8 @@ namespace SyraLix.Tests
         public void AnOrderOnItsWayCanBeNeitherCancelledNorRated()
         {
             var phone = Client();
-            var id = PlaceOrder(phone);
-            App.Admin($"deliveries/{id}/status/2");
+            PlaceOrder(phone);
+            MoveOn(2);
             OpenOrder(phone);
 
             Assert.DoesNotContain("toolbar:", phone.Screen());

@@ -528,17 +528,20 @@ namespace SyraLix.Logic.ViewModels
         public ICommand SearchCommand => new RelayCommand(async () => await this.Search());
 
         /// <summary>
-        /// Writes to the shop about the order shown.
+        /// Writes to the shop about the order shown, at the address of the shop's settings.
         /// </summary>
-        public ICommand AddCommentCommand => new RelayCommand(() =>
-            this.socialService.SendEmail(new[] { this.Settings["Email"] }, string.Format("Pedido {0}", this.Delivery.DeliverySecondaryId), string.Empty));
+        public ICommand AddCommentCommand => new RelayCommand(async () =>
+        {
+            await this.LoadSettings();
+            this.socialService.SendEmail(new[] { this.Settings["Email"] }, string.Format("Pedido {0}", this.Delivery.DeliverySecondaryId), string.Empty);
+        });
 
         /// <summary>
         /// Shows the coupon and the discounts of the order shown.
         /// </summary>
         public ICommand DiscountPromotionOrderCommand => new RelayCommand(async () =>
             await this.dialogService.ShowMessage(
-                string.Format("Cupón: {0}\nDescuentos: {1:C}", string.IsNullOrEmpty(this.Delivery.Coupon) ? "-" : this.Delivery.Coupon, this.Delivery.TotalDiscounts),
+                string.Format(System.Globalization.CultureInfo.GetCultureInfo("en-US"), "Cupón: {0}\nDescuentos: $ {1:N0}", string.IsNullOrEmpty(this.Delivery.Coupon) ? "-" : this.Delivery.Coupon, this.Delivery.TotalDiscounts),
                 this.settingsService.GetSetting("ApplicationName")));
 
         public ICommand CallCommand => new RelayCommand(() => this.crossService.Call(this.Settings["PhoneNumber"]));
