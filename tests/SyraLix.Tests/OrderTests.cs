@@ -107,7 +107,7 @@ namespace SyraLix.Tests
 
             phone.Do("tap Elegir");
             var when = App.Shop(m => m.ShoppingCart.DeliveryDateTime);
-            Assert.InRange(when, slots[0].StartingDateTime, slots[0].EndingDateTime);
+            Assert.Equal(slots[0].StartingDateTime, when);
             var checkout = phone.Screen();
             Assert.Contains("Confirmar pedido", checkout);
             Assert.Contains("Jugo de naranja", checkout);

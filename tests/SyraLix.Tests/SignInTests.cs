@@ -81,6 +81,13 @@ namespace SyraLix.Tests
             phone.Do("tap Aceptar");
             Assert.Contains("Debes ingresar el correo electrónico.", phone.Screen());
 
+            phone.Do("type 1 nadie@example.com"); // not registered: the server's message, and no more
+            phone.Do("tap Aceptar");
+            Assert.Equal("No hay ninguna cuenta con este correo electrónico.", App.Dialog);
+            phone.Do("answer ok");
+            Assert.Null(AndroidDevice.CurrentDialog);
+            Assert.Contains("Recuperar contraseña", phone.Screen());
+
             phone.Do("type 1 ana@example.com");
             phone.Do("tap Aceptar");
             Assert.Equal("Te enviamos un correo con las instrucciones para recuperar tu contraseña.", App.Dialog);

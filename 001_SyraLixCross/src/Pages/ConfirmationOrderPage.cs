@@ -11,6 +11,7 @@ namespace SyraLix.Cross.Pages
     public partial class ConfirmationOrderPage : ContentPage
     {
         private INavigationService navigationService;
+        private bool isShown;
 
         public ConfirmationOrderPage()
         {
@@ -24,9 +25,17 @@ namespace SyraLix.Cross.Pages
         {
             base.OnAppearing();
             // The confirmation stays visible for five seconds before returning to Start, each time
-            // the page appears.
+            // the page appears, unless the user has left it by then.
+            isShown = true;
             await Task.Delay(5000);
-            navigationService.NavigateTo("Start");
+            if (isShown)
+                navigationService.NavigateTo("Start");
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            isShown = false;
         }
     }
 }

@@ -45,9 +45,8 @@ namespace SyraLix.Cross.Pages
                     }
                     break;
 
-                // Cancelled and InProgress leave RateOrderButton untouched; it stays hidden only
-                // because the XAML starts it hidden and only the delivered branch shows it.
                 case DeliveryStatus.Cancelled:
+                    this.RateOrderButton.IsVisible = false;
                     this.Cancelled.IsVisible = true;
                     this.PendingOrInProgress.IsVisible = false;
                     this.Delivered.IsVisible = false;
@@ -56,6 +55,7 @@ namespace SyraLix.Cross.Pages
                     break;
 
                 case DeliveryStatus.InProgress:
+                    this.RateOrderButton.IsVisible = false;
                     this.CancelButton.IsVisible = false;
                     this.PendingOrInProgress.IsVisible = true;
                     this.Rated.IsVisible = false;
@@ -66,6 +66,7 @@ namespace SyraLix.Cross.Pages
                 // Pending shares the "must be delivered" message with in-route, but is the only
                 // status that keeps cancel available.
                 case DeliveryStatus.Pending:
+                    this.RateOrderButton.IsVisible = false;
                     this.PendingOrInProgress.IsVisible = true;
                     this.Rated.IsVisible = false;
                     this.Delivered.IsVisible = false;

@@ -22,7 +22,8 @@ namespace SyraLix.Cross.Droid.Controls
 
             if (e.NewElement != null)
             {
-                // The shared loader is fetched only here; later URL changes reuse it.
+                // The shared loader is fetched here, or at the first URL set later; later URL
+                // changes reuse it.
                 SetImageUrl(true);
             }
 
@@ -35,7 +36,7 @@ namespace SyraLix.Cross.Droid.Controls
 
             if (newImage != null && Control != null && !string.IsNullOrEmpty(newImage.ImageUrl))
             {
-                if (start)
+                if (start || _imageLoader == null)
                 {
                     _imageLoader = ImageLoaderCache.GetImageLoader(this);
                 }
@@ -65,6 +66,8 @@ namespace SyraLix.Cross.Droid.Controls
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            base.OnElementPropertyChanged(sender, e);
+
             if (e.PropertyName == ExtendedImage.ImageColorProperty.PropertyName)
             {
                 SetImageColor();
@@ -72,8 +75,7 @@ namespace SyraLix.Cross.Droid.Controls
 
             if (e.PropertyName == ExtendedImage.ImageUrlProperty.PropertyName)
             {
-                // Passing false fetches no loader, so the new URL shows only if a loader was
-                // obtained when the element attached.
+                // Passing false reuses the loader, fetching one only if none was obtained yet.
                 SetImageUrl(false);
             }
         }

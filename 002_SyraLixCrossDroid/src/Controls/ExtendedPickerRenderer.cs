@@ -42,6 +42,8 @@ namespace SyraLix.Cross.Droid.Controls
 
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            base.OnElementPropertyChanged(sender, e);
+
             if (e.PropertyName == ExtendedPicker.ItemsSourceProperty.PropertyName)
             {
                 LoadItems();

@@ -94,6 +94,7 @@ namespace SyraLix.Cross.Droid.Controls
                 var result = base.DrawChild(canvas, child, drawingTime);
 
                 canvas.Restore();
+                path.Dispose();
 
                 //Create path for circle border
                 path = new Path();

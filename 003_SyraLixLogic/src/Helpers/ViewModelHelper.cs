@@ -174,8 +174,8 @@ namespace SyraLix.Logic.Helpers
 
         /// <summary>
         /// This flattens every category's products into one list. Each product points to a new
-        /// CategoryViewModel of its category, and that category's Products is not filled. Unlike
-        /// the other overload, Products is enumerated without a null check.
+        /// CategoryViewModel of its category, and that category's Products is not filled. A
+        /// category whose Products is null adds no products.
         /// </summary>
         internal static void SetCatalog(ObservableCollection<ProductViewModel> collection, List<Category> categories, ObservableCollection<ProductViewModel> shoppingCart, bool areParents = false)
         {
@@ -192,7 +192,7 @@ namespace SyraLix.Logic.Helpers
                         IsParent = areParents
                     };
 
-                    foreach (var product in category.Products)
+                    foreach (var product in category.Products ?? new List<Product>())
                     {
                         var productInCart = shoppingCart.Where(p => p.Id == product.Id).FirstOrDefault();
 
@@ -246,7 +246,7 @@ namespace SyraLix.Logic.Helpers
                 {
                     // A product found in several categories is added once per category, so
                     // duplicates in the result are possible.
-                    foreach (var item in category.Products)
+                    foreach (var item in category.Products ?? new List<Product>())
                     {
                         ProductViewModel productRepeated = null;
                         // Search hits that are already in the catalog reuse the catalog's

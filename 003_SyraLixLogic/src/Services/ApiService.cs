@@ -2,6 +2,7 @@ namespace SyraLix.Logic.Services
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using System.Net;
     using System.Net.Http;
@@ -324,7 +325,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetCategoriesCatalogEndPoint"), zoneId, DateTime.Now));
+                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetCategoriesCatalogEndPoint"), zoneId, DateTime.Now));
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -367,7 +368,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetSubcategoriesCatalogEndPoint"), categoryId, zoneId, DateTime.Now));
+                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetSubcategoriesCatalogEndPoint"), categoryId, zoneId, DateTime.Now));
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -405,7 +406,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetSubcategoryCatalogEndPoint"), subcategoryId, zoneId, DateTime.Now));
+                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetSubcategoryCatalogEndPoint"), subcategoryId, zoneId, DateTime.Now));
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -443,7 +444,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("FilterCategoriesCatalogEndPoint"), EscapeValue(keyword), zoneId, DateTime.Now));
+                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("FilterCategoriesCatalogEndPoint"), EscapeValue(keyword), zoneId, DateTime.Now));
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -482,7 +483,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("FilterSubcategoriesCatalogEndPoint"), categoryId, EscapeValue(keyword), zoneId, DateTime.Now));
+                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("FilterSubcategoriesCatalogEndPoint"), categoryId, EscapeValue(keyword), zoneId, DateTime.Now));
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -521,7 +522,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("FilterSubcategoryCatalogEndPoint"), categoryId, EscapeValue(keyword), zoneId, DateTime.Now));
+                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("FilterSubcategoryCatalogEndPoint"), categoryId, EscapeValue(keyword), zoneId, DateTime.Now));
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -805,7 +806,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetCouponEndPoint"), EscapeValue(word), DateTime.Now));
+                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetCouponEndPoint"), EscapeValue(word), DateTime.Now));
                 if (networkService.IsNetworkAvailable)
                 {
                     var tokenResponse = await GetToken();
@@ -855,7 +856,7 @@ namespace SyraLix.Logic.Services
                         var header = new Dictionary<string, string>();
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
-                        var response = await httpClientService.PostAsync(string.Format(url, DateTime.Now), delivery, header);
+                        var response = await httpClientService.PostAsync(string.Format(CultureInfo.InvariantCulture, url, DateTime.Now), delivery, header);
 
                         if (response.IsSuccessStatusCode)
                         {
@@ -964,7 +965,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("ChangeOrderStatusEndPoint"), id, DateTime.Now));
+                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("ChangeOrderStatusEndPoint"), id, DateTime.Now));
                 if (networkService.IsNetworkAvailable)
                 {
                     var tokenResponse = await GetToken();
@@ -1043,7 +1044,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetSupplierEndPoint"), latitude, longitude));
+                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetSupplierEndPoint"), latitude, longitude));
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -1081,7 +1082,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetServiceAvailabilityEndPoint"), subtotal, datetime));
+                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetServiceAvailabilityEndPoint"), subtotal, EscapeValue(datetime.ToString(CultureInfo.InvariantCulture))));
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -1182,7 +1183,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("CheckFavoriteProductEndPoint"), productId, zoneId, DateTime.Now));
+                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("CheckFavoriteProductEndPoint"), productId, zoneId, DateTime.Now));
 
                 if (networkService.IsNetworkAvailable)
                 {

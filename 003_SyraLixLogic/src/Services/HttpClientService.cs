@@ -28,7 +28,7 @@ namespace SyraLix.Logic.Services
         public async Task<HttpResponseMessage> PostAsync<TRequest>(string securityKey, string serviceUrl,
          TRequest request)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             // The key travels as a "secret-key" header on every request sent by this client;
             // DefaultRequestHeaders.Add throws if the value fails header validation.
             httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
@@ -62,7 +62,8 @@ namespace SyraLix.Logic.Services
                 // The double cast requires TRequest to be a string at runtime; any other type
                 // throws InvalidCastException here.
                 var content = new StringContent((string)(object)request, Encoding.UTF8, mediaType);
-                result = await new HttpClient().PostAsync(serviceUrl, content);
+                using var client = new HttpClient();
+                result = await client.PostAsync(serviceUrl, content);
             }
             else
             {
@@ -70,7 +71,7 @@ namespace SyraLix.Logic.Services
                 // body.
                 var Json = JsonConvert.SerializeObject(request);
                 var content = new StringContent(Json, Encoding.UTF8, mediaType);
-                var client = new HttpClient();
+                using var client = new HttpClient();
 
                 // Headers are optional; Add throws on a duplicate name or on a name reserved for
                 // content headers such as Content-Type.
@@ -94,7 +95,8 @@ namespace SyraLix.Logic.Services
         {
             var content = request;
             // The form content is sent unchanged, so its own content type applies, not JSON.
-            var result = await new HttpClient().PostAsync(serviceUrl, content);
+            using var client = new HttpClient();
+            var result = await client.PostAsync(serviceUrl, content);
 
             return result;
         }
@@ -109,7 +111,7 @@ namespace SyraLix.Logic.Services
 		/// <typeparam name="TRequest">The 1st type parameter.</typeparam>
         public async Task<HttpResponseMessage> PutAsync<TRequest>(string securityKey, string serviceUrl, TRequest request)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
 
             // Same body rules as the keyed PostAsync: JSON with UTF-8 and an "application/json"
@@ -134,7 +136,7 @@ namespace SyraLix.Logic.Services
             var Json = JsonConvert.SerializeObject(request);
             var content = new StringContent(Json, Encoding.UTF8, "application/json");
 
-			var client = new HttpClient();
+			using var client = new HttpClient();
 
 			// A null dictionary sends the PUT with only the default headers.
 			if (headers != null)
@@ -153,7 +155,7 @@ namespace SyraLix.Logic.Services
 		/// <param name="serviceUrl">Service URL.</param>
         public async Task<HttpResponseMessage> GetAsync(string serviceUrl)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             // The response is returned whatever its status code, so callers must check
             // IsSuccessStatusCode themselves.
             var response = await httpClient.GetAsync(serviceUrl);
@@ -169,7 +171,7 @@ namespace SyraLix.Logic.Services
 		/// <param name="serviceUrl">Service URL.</param>
         public async Task<HttpResponseMessage> GetAsync(string securityKey, string serviceUrl)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
 
             var response = await httpClient.GetAsync(serviceUrl);
@@ -187,7 +189,7 @@ namespace SyraLix.Logic.Services
         {
             // A call with only a URL binds to the one-argument GetAsync, not to this overload with
             // a null headers value.
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
 
             if (headers != null)
                 foreach (var h in headers)
@@ -204,7 +206,7 @@ namespace SyraLix.Logic.Services
 		/// <param name="serviceUrl">Service URL.</param>
         public async Task<HttpResponseMessage> DeleteAsync(string securityKey, string serviceUrl)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
 
             var response = await httpClient.DeleteAsync(serviceUrl);
@@ -223,7 +225,7 @@ namespace SyraLix.Logic.Services
         {
 			// HttpClient.DeleteAsync takes no body, so an HttpRequestMessage is built by hand to
 			// carry the JSON content.
-			var httpRequest = new HttpRequestMessage(HttpMethod.Delete, serviceUrl)
+			using var httpRequest = new HttpRequestMessage(HttpMethod.Delete, serviceUrl)
 			{ 
 				Content = new StringContent(
 					JsonConvert.SerializeObject(request),
@@ -231,7 +233,7 @@ namespace SyraLix.Logic.Services
 					"application/json")
 			};
 
-			var client = new HttpClient();
+			using var client = new HttpClient();
 
 			// Headers go on the client rather than on the request message, and SendAsync merges
 			// them into the outgoing request.
@@ -252,8 +254,8 @@ namespace SyraLix.Logic.Services
         public async Task<HttpResponseMessage> DeleteAsync(string serviceUrl, Dictionary<string, string> headers)
         {
 			// This request has no body, only the given headers.
-			var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, serviceUrl);
-			var client = new HttpClient();
+			using var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, serviceUrl);
+			using var client = new HttpClient();
 
 			// Unlike the other header overloads, headers has no default value here, yet null is
 			// still accepted.
@@ -271,7 +273,7 @@ namespace SyraLix.Logic.Services
 		/// <param name="serviceUrl">Service URL.</param>
         public async Task<byte[]> GetByteArrayAsync(string serviceUrl)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             // Unlike the other methods, this throws HttpRequestException on a non-success status
             // instead of returning a response.
             var result = await httpClient.GetByteArrayAsync(serviceUrl);

@@ -222,15 +222,18 @@ namespace SyraLix.Logic.ViewModels
             this.RaisePropertyChanged("Total");
         }
 
-
+        /// <summary>
+        /// One more unit of a favourite that is already in the cart; FavoriteProductViewModel.Add
+        /// brings one that is not.
+        /// </summary>
         public void AddFavoriteProduct(string productId)
         {
             var product = this.Products.Where(p => p.Id.Equals(productId))
                     .FirstOrDefault();
-            if (product == null)
+            if (product != null)
             {
                 product.IsAddedToCart = true;
-                this.Products.Add(product);
+                this.AddProduct(product);
             }
 
             this.Refresh(productId);
@@ -286,7 +289,7 @@ namespace SyraLix.Logic.ViewModels
             if (product != null)
             {
                 product.Quantity--;
-                if (product.Quantity == 0)
+                if (product.Quantity <= 0)
                 {
                     // Unlike RemoveProduct, this path leaves the product detail view and the
                     // caller's IsAddedToCart untouched.
@@ -304,7 +307,7 @@ namespace SyraLix.Logic.ViewModels
             if (productInc != null)
             {
                 productInc.Quantity--;
-                if (productInc.Quantity == 0)
+                if (productInc.Quantity <= 0)
                 {
                     var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
                     mainViewModel.IsProductDetailVisible = false;
@@ -384,9 +387,7 @@ namespace SyraLix.Logic.ViewModels
         {
             this.CheckoutDateTime = DateTime.Now;
             var startingDateTime = deliveryTime.StartingDateTime;
-            // Adds the current clock minute to the slot's start, so the same slot gives different
-            // times depending on when checkout happens.
-            this.DeliveryDateTime = startingDateTime.AddMinutes(DateTime.Now.Minute);
+            this.DeliveryDateTime = startingDateTime;
             this.EffortPoints = deliveryCost.EffortPoints;
             this.deliveryCost = deliveryCost.Cost;
             if (this.IsCouponApplied && this.promotion.Scope == DiscountScope.Delivery)

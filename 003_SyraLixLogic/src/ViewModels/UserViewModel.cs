@@ -86,9 +86,9 @@ namespace SyraLix.Logic.ViewModels
             this.notificationService = ServiceLocator.Current.GetInstance<INotificationService>();
             this.crossService = ServiceLocator.Current.GetInstance<ICrossService>();
 
-            // Latest birth date the picker allows, the same day 18 years back. If today is 29
-            // February and that year is not a leap year, this constructor throws.
-            this.MaximumDate = new DateTime(DateTime.Today.Year - 18, DateTime.Today.Month, DateTime.Today.Day);
+            // Latest birth date the picker allows, the same day 18 years back (28 February for a
+            // 29 February that year lacks).
+            this.MaximumDate = DateTime.Today.AddYears(-18);
             // Earliest birth date allowed is 1 January, 50 years back.
             this.MinimumDate = new DateTime(DateTime.Today.Year - 50, 1, 1);
 
@@ -306,9 +306,8 @@ namespace SyraLix.Logic.ViewModels
                     }
                     else
                     {
-                        // The pattern has no anchors, so any text that contains an address-shaped
-                        // part passes the check.
-                        var isValidEmailAddress = Regex.IsMatch(this.Email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+                        // The whole text must be one address.
+                        var isValidEmailAddress = Regex.IsMatch(this.Email, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
                         if (!isValidEmailAddress)
                         {
                             this.ValidationErrors["Email"] = this.settingsService.GetSetting("WrongEmailValidationText");
@@ -322,7 +321,7 @@ namespace SyraLix.Logic.ViewModels
                     }
                     else
                     {
-                        var isValidEmailAddress = Regex.IsMatch(this.Email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+                        var isValidEmailAddress = Regex.IsMatch(this.Email, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
                         if (!isValidEmailAddress)
                         {
                             this.ValidationErrors["Email"] = this.settingsService.GetSetting("WrongEmailValidationText");
@@ -341,7 +340,7 @@ namespace SyraLix.Logic.ViewModels
                     }
                     else
                     {
-                        var isValidEmailAddress = Regex.IsMatch(this.Email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+                        var isValidEmailAddress = Regex.IsMatch(this.Email, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
                         if (!isValidEmailAddress)
                         {
                             this.ValidationErrors["Email"] = this.settingsService.GetSetting("WrongEmailValidationText");
@@ -377,9 +376,9 @@ namespace SyraLix.Logic.ViewModels
                     if (!response.HttpResponse.IsSuccessStatusCode)
                     {
                         await this.dialogService.ShowMessage(await MessageHelper.GetMessage(response.HttpResponse), settingsService.GetSetting("ApplicationName"));
+                        this.progressDialogService.Hide();
+                        return;
                     }
-                    // This success message is also shown after the failure message above, and the
-                    // app still goes to SignIn.
                     await this.dialogService.ShowMessage(this.settingsService.GetSetting("RecoverPasswordMessage"), settingsService.GetSetting("ApplicationName"));
                     this.navigationService.NavigateTo("SignIn");
                     this.progressDialogService.Hide();
@@ -387,6 +386,7 @@ namespace SyraLix.Logic.ViewModels
             }
             catch (Exception e)
             {
+                this.progressDialogService.Hide();
                 await this.dialogService.ShowError(e, this.settingsService.GetSetting("ApplicationName"), this.settingsService.GetSetting("AcceptMessage"), null);
             }
         }

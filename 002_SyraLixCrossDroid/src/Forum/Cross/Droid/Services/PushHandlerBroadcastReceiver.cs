@@ -78,12 +78,12 @@ namespace Forum.Cross.Droid.Services
                 var notificationHubName = App.Locator.SettingsService.GetSetting("NotificationsHubName");
                 myHub = new NotificationHub(notificationHubName, connectionString, context);
 
-                // Old hub registrations for this device are removed first so tags from an earlier
-                // sign-in do not persist alongside the new ones.
-                myHub.Unregister();
-
                 try
                 {
+                    // Old hub registrations for this device are removed first so tags from an
+                    // earlier sign-in do not persist alongside the new ones.
+                    myHub.Unregister();
+
                     // Stored tags are a JSON list of strings; a missing or empty value gives an
                     // empty list, so the hub always receives at least the app tag.
                     var jsonTags = App.Locator.SettingsService.GetStorageValue<string>("Tags", null);
@@ -95,8 +95,8 @@ namespace Forum.Cross.Droid.Services
                 }
                 catch (Exception)
                 {
-                    // A failure to read tags or to register leaves the flag false, so the app can
-                    // tell that registration did not complete.
+                    // A failure to unregister, read tags or register leaves the flag false, so the
+                    // app can tell that registration did not complete.
                     App.Context.NotificationRegistrationCompleted = false;
                 }
             }
