@@ -11,7 +11,7 @@ namespace SyraLix.Cross.Pages
     public partial class ConfirmationOrderPage : ContentPage
     {
         private INavigationService navigationService;
-        private bool isShown;
+        private int showing;
 
         public ConfirmationOrderPage()
         {
@@ -26,16 +26,16 @@ namespace SyraLix.Cross.Pages
             base.OnAppearing();
             // The confirmation stays visible for five seconds before returning to Start, each time
             // the page appears, unless the user has left it by then.
-            isShown = true;
+            var shown = ++showing;
             await Task.Delay(5000);
-            if (isShown)
+            if (shown == showing)
                 navigationService.NavigateTo("Start");
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            isShown = false;
+            showing++;
         }
     }
 }
