@@ -232,7 +232,6 @@ namespace SyraLix.Logic.ViewModels
                     .FirstOrDefault();
             if (product != null)
             {
-                product.IsAddedToCart = true;
                 this.AddProduct(product);
             }
 
