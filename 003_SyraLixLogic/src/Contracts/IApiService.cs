@@ -48,7 +48,7 @@ namespace SyraLix.Logic.Contracts
         /// <summary>
         /// Asks the backend to start password recovery for this e-mail.
         /// </summary>
-        Task<ResponseBase> RecorverPassword(string email);
+        Task<ResponseBase> RecoverPassword(string email);
 
         /// <summary>
         /// On success the result is a ClientResponse whose Client is null when no account is linked

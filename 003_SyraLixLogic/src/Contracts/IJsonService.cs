@@ -9,12 +9,12 @@ namespace SyraLix.Logic.Contracts
     public interface IJsonService
     {
         /// <summary>
-        /// Gets the serialized response.
+        /// Deserializes the response body.
         /// </summary>
         /// <typeparam name="T">Response type.</typeparam>
         /// <param name="result">The response.</param>
         /// <returns><typeparamref name="T"/></returns>
-        Task<T> GetSerializedResponse<T>(HttpResponseMessage result);
+        Task<T> DeserializeResponse<T>(HttpResponseMessage result);
         
         /// <summary>
         /// Deserializes the specified text.
@@ -25,9 +25,9 @@ namespace SyraLix.Logic.Contracts
         T Deserialize<T>(string text);
 
         /// <summary>
-        /// Serializeds this instance.
+        /// Serializes the entity.
         /// </summary>
         /// <returns></returns>
-        string Serialized<T>(T entity);
+        string Serialize<T>(T entity);
     }
 }

@@ -57,8 +57,7 @@ namespace SyraLix.Logic.Services
 
         private async Task<T> GetCache<T>(string fileName)
         {
-            var result = await fileService.LoadAsync<T>(fileName);
-            return result != null ? result : default(T);
+            return await fileService.LoadAsync<T>(fileName);
         }
 
         private async Task<TokenResponse> GetToken()
@@ -78,22 +77,22 @@ namespace SyraLix.Logic.Services
                 if (networkService.IsNetworkAvailable)
                 {
                     var url = this.apiRoot + this.settingsService.GetSetting("Token");
-                    var parameteres = new FormUrlEncodedContent(new[] {
+                    var parameters = new FormUrlEncodedContent(new[] {
                         new KeyValuePair<string, string>("grant_type", "client_credentials"),
                         new KeyValuePair<string, string>("client_id", this.settingsService.GetSetting("ClientId")),
                         new KeyValuePair<string, string>("client_secret", this.settingsService.GetSetting("ClientSecret"))
                         });
-                    var response = await httpClientService.PostAsync(url, parameteres);
+                    var response = await httpClientService.PostAsync(url, parameters);
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var tokenReponse = new TokenResponse { HttpResponse = response, };
-                        tokenReponse.Token = await jsonService.GetSerializedResponse<Token>(response);
+                        var tokenResponse = new TokenResponse { HttpResponse = response, };
+                        tokenResponse.Token = await jsonService.DeserializeResponse<Token>(response);
 
-                        settingsService.AddOrUpdateStorageValue("ExpirationTime", DateTime.Now.AddSeconds(tokenReponse.Token.ExpiresIn));
-                        await fileService.SaveAsync("Token", tokenReponse.Token);
+                        settingsService.AddOrUpdateStorageValue("ExpirationTime", DateTime.Now.AddSeconds(tokenResponse.Token.ExpiresIn));
+                        await fileService.SaveAsync("Token", tokenResponse.Token);
 
-                        return tokenReponse;
+                        return tokenResponse;
                     }
                     return new TokenResponse { HttpResponse = response };
                 }
@@ -119,7 +118,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, this.settingsService.GetSetting("RegisterClientEndPoint"));
+                var url = this.apiRoot + this.settingsService.GetSetting("RegisterClientEndPoint");
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -132,12 +131,11 @@ namespace SyraLix.Logic.Services
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
                         var response = await httpClientService.PostAsync(url, client, header);
-                        var result = await response.Content.ReadAsStringAsync();
 
                         if (response.IsSuccessStatusCode)
                         {
                             var clientResponse = new ClientResponse { HttpResponse = response };
-                            clientResponse.Client = await jsonService.GetSerializedResponse<Client>(response);
+                            clientResponse.Client = await jsonService.DeserializeResponse<Client>(response);
 
                             return clientResponse;
                         }
@@ -165,7 +163,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("LoginEndPoint"), EscapeValue(email), EscapeValue(password)));
+                    var url = this.apiRoot + string.Format(this.settingsService.GetSetting("LoginEndPoint"), EscapeValue(email), EscapeValue(password));
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -179,7 +177,7 @@ namespace SyraLix.Logic.Services
 
                         if (response.IsSuccessStatusCode)
                         {
-                            var userToken = await jsonService.GetSerializedResponse<Token>(response);
+                            var userToken = await jsonService.DeserializeResponse<Token>(response);
                             return new TokenResponse { HttpResponse = response, Token = userToken, };
                         }
 
@@ -211,12 +209,11 @@ namespace SyraLix.Logic.Services
                         var header = new Dictionary<string, string>();
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
-                        var response = await httpClientService.GetAsync(string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetUserByOpenIdEndPoint"), EscapeValue(openId))), header);
-                        var result = await response.Content.ReadAsStringAsync();
+                        var response = await httpClientService.GetAsync(this.apiRoot + string.Format(this.settingsService.GetSetting("GetUserByOpenIdEndPoint"), EscapeValue(openId)), header);
 
                         if (response.IsSuccessStatusCode)
                         {
-                            var clients = await jsonService.GetSerializedResponse<List<Client>>(response);
+                            var clients = await jsonService.DeserializeResponse<List<Client>>(response);
                             var clientResponse = new ClientResponse
                             {
                                 HttpResponse = response,
@@ -239,7 +236,7 @@ namespace SyraLix.Logic.Services
             }
         }
 
-        public async Task<ResponseBase> RecorverPassword(string email)
+        public async Task<ResponseBase> RecoverPassword(string email)
         {
             try
             {
@@ -253,7 +250,7 @@ namespace SyraLix.Logic.Services
                         var header = new Dictionary<string, string>();
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
-                        var response = await httpClientService.GetAsync(string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("RecoverPasswordEndPoint"), EscapeValue(email))), header);
+                        var response = await httpClientService.GetAsync(this.apiRoot + string.Format(this.settingsService.GetSetting("RecoverPasswordEndPoint"), EscapeValue(email)), header);
                         return new ResponseBase { HttpResponse = response };
                     }
 
@@ -283,7 +280,7 @@ namespace SyraLix.Logic.Services
 
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, this.settingsService.GetSetting("GetSubcategoriesEndPoint"));
+                    var url = this.apiRoot + this.settingsService.GetSetting("GetSubcategoriesEndPoint");
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -298,7 +295,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var catalogResponse = new CatalogResponse { HttpResponse = response, };
-                            catalogResponse.Categories = await jsonService.GetSerializedResponse<List<Category>>(response);
+                            catalogResponse.Categories = await jsonService.DeserializeResponse<List<Category>>(response);
 
                             await fileService.SaveAsync(fileName, catalogResponse);
 
@@ -325,7 +322,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetCategoriesCatalogEndPoint"), zoneId, DateTime.Now));
+                    var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetCategoriesCatalogEndPoint"), zoneId, DateTime.Now);
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -335,7 +332,7 @@ namespace SyraLix.Logic.Services
                         var header = new Dictionary<string, string>();
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
-                        var response = await httpClientService.GetAsync(string.Format(url, zoneId, DateTime.Now), header);
+                        var response = await httpClientService.GetAsync(url, header);
 
                         if (response.IsSuccessStatusCode)
                         {
@@ -343,8 +340,7 @@ namespace SyraLix.Logic.Services
                             {
                                 HttpResponse = response,
                             };
-                            var result = await response.Content.ReadAsStringAsync();
-                            catalogResponse.Categories = await jsonService.GetSerializedResponse<List<Category>>(response);
+                            catalogResponse.Categories = await jsonService.DeserializeResponse<List<Category>>(response);
                             return catalogResponse;
                         }
 
@@ -368,7 +364,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetSubcategoriesCatalogEndPoint"), categoryId, zoneId, DateTime.Now));
+                    var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetSubcategoriesCatalogEndPoint"), categoryId, zoneId, DateTime.Now);
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -383,7 +379,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var catalogResponse = new CatalogResponse { HttpResponse = response, };
-                            catalogResponse.Categories = await jsonService.GetSerializedResponse<List<Category>>(response);
+                            catalogResponse.Categories = await jsonService.DeserializeResponse<List<Category>>(response);
                             return catalogResponse;
                         }
 
@@ -406,7 +402,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetSubcategoryCatalogEndPoint"), subcategoryId, zoneId, DateTime.Now));
+                    var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetSubcategoryCatalogEndPoint"), subcategoryId, zoneId, DateTime.Now);
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -421,7 +417,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var catalogResponse = new CatalogResponse { HttpResponse = response, };
-                            catalogResponse.Categories = await jsonService.GetSerializedResponse<List<Category>>(response);
+                            catalogResponse.Categories = await jsonService.DeserializeResponse<List<Category>>(response);
                             return catalogResponse;
                         }
 
@@ -444,7 +440,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("FilterCategoriesCatalogEndPoint"), EscapeValue(keyword), zoneId, DateTime.Now));
+                    var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("FilterCategoriesCatalogEndPoint"), EscapeValue(keyword), zoneId, DateTime.Now);
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -459,7 +455,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var catalogResponse = new CatalogResponse { HttpResponse = response, };
-                            catalogResponse.Categories = await jsonService.GetSerializedResponse<List<Category>>(response);
+                            catalogResponse.Categories = await jsonService.DeserializeResponse<List<Category>>(response);
                             return catalogResponse;
                         }
 
@@ -483,7 +479,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("FilterSubcategoriesCatalogEndPoint"), categoryId, EscapeValue(keyword), zoneId, DateTime.Now));
+                    var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("FilterSubcategoriesCatalogEndPoint"), categoryId, EscapeValue(keyword), zoneId, DateTime.Now);
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -498,7 +494,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var catalogResponse = new CatalogResponse { HttpResponse = response, };
-                            catalogResponse.Categories = await jsonService.GetSerializedResponse<List<Category>>(response);
+                            catalogResponse.Categories = await jsonService.DeserializeResponse<List<Category>>(response);
                             return catalogResponse;
                         }
 
@@ -522,7 +518,7 @@ namespace SyraLix.Logic.Services
             {
                 if (networkService.IsNetworkAvailable)
                 {
-                    var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("FilterSubcategoryCatalogEndPoint"), categoryId, EscapeValue(keyword), zoneId, DateTime.Now));
+                    var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("FilterSubcategoryCatalogEndPoint"), categoryId, EscapeValue(keyword), zoneId, DateTime.Now);
 
                     var tokenResponse = await GetToken();
                     var token = tokenResponse.Token;
@@ -537,7 +533,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var catalogResponse = new CatalogResponse { HttpResponse = response, };
-                            catalogResponse.Categories = await jsonService.GetSerializedResponse<List<Category>>(response);
+                            catalogResponse.Categories = await jsonService.DeserializeResponse<List<Category>>(response);
                             return catalogResponse;
                         }
 
@@ -559,7 +555,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, this.settingsService.GetSetting("AddAddressesEndPoint"));
+                var url = this.apiRoot + this.settingsService.GetSetting("AddAddressesEndPoint");
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -576,7 +572,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var addressResponse = new AddressResponse { HttpResponse = response, };
-                            addressResponse.Address = await jsonService.GetSerializedResponse<Address>(response);
+                            addressResponse.Address = await jsonService.DeserializeResponse<Address>(response);
 
                             fileService.Delete("Addresses");
                             return addressResponse;
@@ -610,12 +606,12 @@ namespace SyraLix.Logic.Services
                         var header = new Dictionary<string, string>();
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
-                        var response = await httpClientService.GetAsync(string.Concat(this.apiRoot, this.settingsService.GetSetting("GetNotificationsEndPoint")), header);
+                        var response = await httpClientService.GetAsync(this.apiRoot + this.settingsService.GetSetting("GetNotificationsEndPoint"), header);
 
                         if (response.IsSuccessStatusCode)
                         {
                             var notificationResponse = new NotificationsResponse { HttpResponse = response, };
-                            notificationResponse.Notifications = await jsonService.GetSerializedResponse<List<Notification>>(response);
+                            notificationResponse.Notifications = await jsonService.DeserializeResponse<List<Notification>>(response);
                             return notificationResponse;
                         }
 
@@ -660,12 +656,12 @@ namespace SyraLix.Logic.Services
                         var header = new Dictionary<string, string>();
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
-                        var response = await httpClientService.GetAsync(string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetAddressEndPoint"), clientId)), header);
+                        var response = await httpClientService.GetAsync(this.apiRoot + string.Format(this.settingsService.GetSetting("GetAddressEndPoint"), clientId), header);
 
                         if (response.IsSuccessStatusCode)
                         {
                             var addressResponse = new AddressResponse { HttpResponse = response, };
-                            addressResponse.Addresses = await jsonService.GetSerializedResponse<List<Address>>(response);
+                            addressResponse.Addresses = await jsonService.DeserializeResponse<List<Address>>(response);
                             await fileService.SaveAsync(fileName, addressResponse);
 
                             return addressResponse;
@@ -701,7 +697,7 @@ namespace SyraLix.Logic.Services
                         var header = new Dictionary<string, string>();
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
-                        var response = await httpClientService.DeleteAsync(string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("DeleteAddressEndPoint"), id)), header);
+                        var response = await httpClientService.DeleteAsync(this.apiRoot + string.Format(this.settingsService.GetSetting("DeleteAddressEndPoint"), id), header);
 
                         if (response.IsSuccessStatusCode)
                         {
@@ -739,14 +735,14 @@ namespace SyraLix.Logic.Services
                         var header = new Dictionary<string, string>();
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
-                        var response = await httpClientService.GetAsync(string.Concat(this.apiRoot, this.settingsService.GetSetting("GetSettingsEndPoint")), header);
+                        var response = await httpClientService.GetAsync(this.apiRoot + this.settingsService.GetSetting("GetSettingsEndPoint"), header);
 
                         if (response.IsSuccessStatusCode)
                         {
-                            var addressResponse = new SettingsResponse { HttpResponse = response, };
-                            addressResponse.Settings = await jsonService.GetSerializedResponse<List<Setting>>(response);
+                            var settingsResponse = new SettingsResponse { HttpResponse = response, };
+                            settingsResponse.Settings = await jsonService.DeserializeResponse<List<Setting>>(response);
 
-                            return addressResponse;
+                            return settingsResponse;
                         }
 
                         return new SettingsResponse { HttpResponse = response };
@@ -767,7 +763,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, this.settingsService.GetSetting("GetDeliveryTimesEndPoint"));
+                var url = this.apiRoot + this.settingsService.GetSetting("GetDeliveryTimesEndPoint");
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -784,7 +780,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var deliveryTimeResponse = new DeliveryTimeResponse { HttpResponse = response, };
-                            deliveryTimeResponse.DeliveryTimes = await jsonService.GetSerializedResponse<List<DeliveryCost>>(response);
+                            deliveryTimeResponse.DeliveryTimes = await jsonService.DeserializeResponse<List<DeliveryCost>>(response);
                             return deliveryTimeResponse;
                         }
 
@@ -806,7 +802,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetCouponEndPoint"), EscapeValue(word), DateTime.Now));
+                var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetCouponEndPoint"), EscapeValue(word), DateTime.Now);
                 if (networkService.IsNetworkAvailable)
                 {
                     var tokenResponse = await GetToken();
@@ -822,7 +818,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var promotionResponse = new PromotionResponse { HttpResponse = response, };
-                            promotionResponse.Coupon = await jsonService.GetSerializedResponse<Promotion>(response);
+                            promotionResponse.Coupon = await jsonService.DeserializeResponse<Promotion>(response);
                             return promotionResponse;
                         }
 
@@ -844,7 +840,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, this.settingsService.GetSetting("PostDeliveryEndPoint"));
+                var url = this.apiRoot + this.settingsService.GetSetting("PostDeliveryEndPoint");
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -861,7 +857,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var deliveryResponse = new DeliveryResponse { HttpResponse = response, };
-                            deliveryResponse.Delivery = await jsonService.GetSerializedResponse<Delivery>(response);
+                            deliveryResponse.Delivery = await jsonService.DeserializeResponse<Delivery>(response);
                             fileService.Delete("Deliveries");
                             return deliveryResponse;
                         }
@@ -888,7 +884,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetDeliveriesEndPoint"), id));
+                var url = this.apiRoot + string.Format(this.settingsService.GetSetting("GetDeliveriesEndPoint"), id);
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -905,7 +901,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var deliveryResponse = new DeliveryResponse { HttpResponse = response, };
-                            deliveryResponse.Deliveries = await jsonService.GetSerializedResponse<List<Delivery>>(response);
+                            deliveryResponse.Deliveries = await jsonService.DeserializeResponse<List<Delivery>>(response);
                             return deliveryResponse;
                         }
 
@@ -926,7 +922,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetDeliveryDetailEndPoint"), id));
+                var url = this.apiRoot + string.Format(this.settingsService.GetSetting("GetDeliveryDetailEndPoint"), id);
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -943,7 +939,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var deliveryResponse = new DeliveryResponse { HttpResponse = response, };
-                            deliveryResponse.Delivery = await jsonService.GetSerializedResponse<Delivery>(response);
+                            deliveryResponse.Delivery = await jsonService.DeserializeResponse<Delivery>(response);
                             return deliveryResponse;
                         }
 
@@ -965,7 +961,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("ChangeOrderStatusEndPoint"), id, DateTime.Now));
+                var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("ChangeOrderStatusEndPoint"), id, DateTime.Now);
                 if (networkService.IsNetworkAvailable)
                 {
                     var tokenResponse = await GetToken();
@@ -1004,7 +1000,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("RateOrderEndPoint"), id));
+                var url = this.apiRoot + string.Format(this.settingsService.GetSetting("RateOrderEndPoint"), id);
                 if (networkService.IsNetworkAvailable)
                 {
                     var tokenResponse = await GetToken();
@@ -1016,12 +1012,11 @@ namespace SyraLix.Logic.Services
                         header.Add("Authorization", string.Format("{0} {1}", token.TokenType, token.AccessToken));
 
                         var response = await httpClientService.PutAsync(url, ratings, header);
-                        var result = await response.Content.ReadAsStringAsync();
 
                         if (response.IsSuccessStatusCode)
                         {
                             var ratingResponse = new RatingResponse { HttpResponse = response, };
-                            ratingResponse.rating = await jsonService.GetSerializedResponse<Rating>(response);
+                            ratingResponse.Rating = await jsonService.DeserializeResponse<Rating>(response);
 
                             return ratingResponse;
                         }
@@ -1044,7 +1039,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetSupplierEndPoint"), latitude, longitude));
+                var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetSupplierEndPoint"), latitude, longitude);
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -1061,7 +1056,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var supplierResponse = new SupplierResponse { HttpResponse = response, };
-                            supplierResponse.Supplier = await jsonService.GetSerializedResponse<Supplier>(response);
+                            supplierResponse.Supplier = await jsonService.DeserializeResponse<Supplier>(response);
                             return supplierResponse;
                         }
 
@@ -1082,7 +1077,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetServiceAvailabilityEndPoint"), subtotal, EscapeValue(datetime.ToString(CultureInfo.InvariantCulture))));
+                var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("GetServiceAvailabilityEndPoint"), subtotal, EscapeValue(datetime.ToString(CultureInfo.InvariantCulture)));
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -1099,7 +1094,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var serviceAvailabilityResponse = new ServiceAvailabilityResponse { HttpResponse = response, };
-                            serviceAvailabilityResponse.ServiceAvailabilities = await jsonService.GetSerializedResponse<List<ServiceAvailability>>(response);
+                            serviceAvailabilityResponse.ServiceAvailabilities = await jsonService.DeserializeResponse<List<ServiceAvailability>>(response);
                             return serviceAvailabilityResponse;
                         }
 
@@ -1128,7 +1123,7 @@ namespace SyraLix.Logic.Services
                     {
                         var facebookUserResponse = new FacebookUserResponse();
                         facebookUserResponse.HttpResponse = response;
-                        facebookUserResponse.FacebookUser = await this.jsonService.GetSerializedResponse<FacebookUser>(response);
+                        facebookUserResponse.FacebookUser = await this.jsonService.DeserializeResponse<FacebookUser>(response);
                         return facebookUserResponse;
                     }
                     return new FacebookUserResponse { HttpResponse = response };
@@ -1145,7 +1140,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(this.settingsService.GetSetting("GetDeliveryNotificationsEndPoint"), id));
+                var url = this.apiRoot + string.Format(this.settingsService.GetSetting("GetDeliveryNotificationsEndPoint"), id);
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -1162,7 +1157,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var notificationResponse = new NotificationsResponse { HttpResponse = response, };
-                            notificationResponse.Notifications = await jsonService.GetSerializedResponse<List<Notification>>(response);
+                            notificationResponse.Notifications = await jsonService.DeserializeResponse<List<Notification>>(response);
                             return notificationResponse;
                         }
 
@@ -1183,7 +1178,7 @@ namespace SyraLix.Logic.Services
         {
             try
             {
-                var url = string.Concat(this.apiRoot, string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("CheckFavoriteProductEndPoint"), productId, zoneId, DateTime.Now));
+                var url = this.apiRoot + string.Format(CultureInfo.InvariantCulture, this.settingsService.GetSetting("CheckFavoriteProductEndPoint"), productId, zoneId, DateTime.Now);
 
                 if (networkService.IsNetworkAvailable)
                 {
@@ -1200,7 +1195,7 @@ namespace SyraLix.Logic.Services
                         if (response.IsSuccessStatusCode)
                         {
                             var productResponse = new ProductResponse { HttpResponse = response, };
-                            productResponse.Product = await jsonService.GetSerializedResponse<Product>(response);
+                            productResponse.Product = await jsonService.DeserializeResponse<Product>(response);
                             return productResponse;
                         }
                         return new ProductResponse { HttpResponse = response };

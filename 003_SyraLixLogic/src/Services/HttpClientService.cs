@@ -35,10 +35,8 @@ namespace SyraLix.Logic.Services
 
             // The body is always JSON-serialized with UTF-8 and an "application/json" content
             // type, whatever TRequest is.
-            var response = await httpClient.PostAsync(serviceUrl, new StringContent(
+            return await httpClient.PostAsync(serviceUrl, new StringContent(
                                JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
-
-            return response;
         }
 		
 		/// <summary>
@@ -69,8 +67,8 @@ namespace SyraLix.Logic.Services
             {
                 // A null request serializes to the text "null", so the service still receives a
                 // body.
-                var Json = JsonConvert.SerializeObject(request);
-                var content = new StringContent(Json, Encoding.UTF8, mediaType);
+                var json = JsonConvert.SerializeObject(request);
+                var content = new StringContent(json, Encoding.UTF8, mediaType);
                 using var client = new HttpClient();
 
                 // Headers are optional; Add throws on a duplicate name or on a name reserved for
@@ -93,12 +91,9 @@ namespace SyraLix.Logic.Services
 		/// <param name="request">Request.</param>
         public async Task<HttpResponseMessage> PostAsync(string serviceUrl, FormUrlEncodedContent request)
         {
-            var content = request;
             // The form content is sent unchanged, so its own content type applies, not JSON.
             using var client = new HttpClient();
-            var result = await client.PostAsync(serviceUrl, content);
-
-            return result;
+            return await client.PostAsync(serviceUrl, request);
         }
 		
 		/// <summary>
@@ -116,10 +111,8 @@ namespace SyraLix.Logic.Services
 
             // Same body rules as the keyed PostAsync: JSON with UTF-8 and an "application/json"
             // content type.
-            var response = await httpClient.PutAsync(serviceUrl, new StringContent(
+            return await httpClient.PutAsync(serviceUrl, new StringContent(
                                JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
-
-            return response;
 
         }
 		
@@ -133,8 +126,8 @@ namespace SyraLix.Logic.Services
 		/// <typeparam name="TRequest">The 1st type parameter.</typeparam>
         public async Task<HttpResponseMessage> PutAsync<TRequest>(string serviceUrl, TRequest request, Dictionary<string,string> headers = null)
         {
-            var Json = JsonConvert.SerializeObject(request);
-            var content = new StringContent(Json, Encoding.UTF8, "application/json");
+            var json = JsonConvert.SerializeObject(request);
+            var content = new StringContent(json, Encoding.UTF8, "application/json");
 
 			using var client = new HttpClient();
 
@@ -143,9 +136,7 @@ namespace SyraLix.Logic.Services
 				foreach (var h in headers)
 					client.DefaultRequestHeaders.Add(h.Key, h.Value);
 
-			var result = await client.PutAsync(serviceUrl, content);
-
-            return result;
+			return await client.PutAsync(serviceUrl, content);
         }
 
 		/// <summary>
@@ -158,9 +149,7 @@ namespace SyraLix.Logic.Services
             using var httpClient = new HttpClient();
             // The response is returned whatever its status code, so callers must check
             // IsSuccessStatusCode themselves.
-            var response = await httpClient.GetAsync(serviceUrl);
-
-            return response;
+            return await httpClient.GetAsync(serviceUrl);
         }
 		
 		/// <summary>
@@ -174,9 +163,7 @@ namespace SyraLix.Logic.Services
             using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
 
-            var response = await httpClient.GetAsync(serviceUrl);
-
-            return response;
+            return await httpClient.GetAsync(serviceUrl);
         }
 		
 		/// <summary>
@@ -195,9 +182,7 @@ namespace SyraLix.Logic.Services
                 foreach (var h in headers)
                     httpClient.DefaultRequestHeaders.Add(h.Key, h.Value);
 
-            var response = await httpClient.GetAsync(serviceUrl);
-
-            return response;
+            return await httpClient.GetAsync(serviceUrl);
         }
 		
 		/// <summary>
@@ -209,8 +194,7 @@ namespace SyraLix.Logic.Services
             using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Add("secret-key", securityKey);
 
-            var response = await httpClient.DeleteAsync(serviceUrl);
-            return response;
+            return await httpClient.DeleteAsync(serviceUrl);
         }
 		
 		/// <summary>
@@ -241,8 +225,7 @@ namespace SyraLix.Logic.Services
 				foreach (var h in headers)
 					client.DefaultRequestHeaders.Add (h.Key, h.Value);
 			
-			var result = await client.SendAsync (httpRequest);
-			return result;
+			return await client.SendAsync (httpRequest);
         }
 		
 		/// <summary>
@@ -262,8 +245,7 @@ namespace SyraLix.Logic.Services
 			if (headers != null)
 				foreach (var h in headers)
 					client.DefaultRequestHeaders.Add (h.Key, h.Value);
-			var result = await client.SendAsync (deleteRequest);
-			return result;
+			return await client.SendAsync (deleteRequest);
         }
 		
 		/// <summary>
@@ -276,8 +258,7 @@ namespace SyraLix.Logic.Services
             using var httpClient = new HttpClient();
             // Unlike the other methods, this throws HttpRequestException on a non-success status
             // instead of returning a response.
-            var result = await httpClient.GetByteArrayAsync(serviceUrl);
-            return result;
+            return await httpClient.GetByteArrayAsync(serviceUrl);
         }
     }
 }

@@ -16,22 +16,18 @@ namespace SyraLix.Logic.Services
 		{
 			// Empty or null text yields default(T) instead of throwing, and malformed JSON throws
 			// JsonReaderException.
-			var result = JsonConvert.DeserializeObject<T> (text);
-
-			return result;
+			return JsonConvert.DeserializeObject<T> (text);
 		}
 
-		public async Task<TResponse> GetSerializedResponse<TResponse>(HttpResponseMessage result){
+		public async Task<TResponse> DeserializeResponse<TResponse>(HttpResponseMessage result){
 
 			// The body is read whatever the status code, so an error payload is deserialized into
 			// TResponse too.
 			var json = await result.Content.ReadAsStringAsync ();
-			var serialized = JsonConvert.DeserializeObject<TResponse> (json);
-
-			return serialized;
+			return JsonConvert.DeserializeObject<TResponse> (json);
 		}
 
-		public string Serialized<T> (T entity)
+		public string Serialize<T> (T entity)
 		{
 			return JsonConvert.SerializeObject (entity);
 		}

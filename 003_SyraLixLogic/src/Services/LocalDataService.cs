@@ -33,13 +33,13 @@ namespace SyraLix.Logic.Services
         /// </summary>
         public async Task<FavoriteProduct> AddFavorite(FavoriteProduct product)
         {
-            // Step 1: Remove previous product if exists.
+            // Remove previous product if exists.
             await RemoveFavorite(product.ProductId);
 
-            // Step 2: Insert the new product.
+            // Insert the new product.
             await database.InsertAsync(product);
 
-            // Step 3: Return object with id updated.
+            // Return object with id updated.
             return product;
         }
 
