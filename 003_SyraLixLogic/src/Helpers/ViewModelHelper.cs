@@ -130,10 +130,10 @@ namespace SyraLix.Logic.Helpers
                                 Description = product.Description,
                                 HasPromotion = product.Promotion != null,
                                 PriceId = product.PriceId,
-                                Price = product.Value.HasValue ? product.Value.Value : 0,
+                                Price = product.Value ?? 0,
                                 Units = product.Quantity + " " + product.UnitMeasure,
                                 ProductInCart = productInCart,
-                                IsAddedToCart = productInCart == null ? false : productInCart.IsAddedToCart,
+                                IsAddedToCart = productInCart != null && productInCart.IsAddedToCart,
                                 Promotion = product.Promotion == null ? null : new PromotionViewModel
                                                                                    {
                                                                                        Id = product.Promotion.Id,
@@ -160,7 +160,7 @@ namespace SyraLix.Logic.Helpers
                 PriceId = product.PriceId,
                 Name = product.Name,
                 HasPromotion = product.Promotion != null,
-                Price = product.Value.HasValue ? product.Value.Value : 0,
+                Price = product.Value ?? 0,
                 Units = product.Quantity + " " + product.UnitMeasure,
                 Promotion = product.Promotion == null ? null : new PromotionViewModel
                                                                    {
@@ -206,10 +206,10 @@ namespace SyraLix.Logic.Helpers
                             Description = product.Description,
                             HasPromotion = product.Promotion != null,
                             PriceId = product.PriceId,
-                            Price = product.Value.HasValue ? product.Value.Value : 0,
+                            Price = product.Value ?? 0,
                             Units = product.Quantity + " " + product.UnitMeasure,
                             ProductInCart = productInCart,
-                            IsAddedToCart = productInCart == null ? false : productInCart.IsAddedToCart,
+                            IsAddedToCart = productInCart != null && productInCart.IsAddedToCart,
                             Promotion = product.Promotion == null ? null : new PromotionViewModel
                             {
                                 Id = product.Promotion.Id,
@@ -248,16 +248,16 @@ namespace SyraLix.Logic.Helpers
                     // duplicates in the result are possible.
                     foreach (var item in category.Products ?? new List<Product>())
                     {
-                        ProductViewModel productRepeated = null;
+                        ProductViewModel resultProduct = null;
                         // Search hits that are already in the catalog reuse the catalog's
                         // instance. That way cart and favourite state changed on one screen is the
                         // same object on the other. Only unknown products get a new view model,
                         // and it has no DetailImage and no cart link.
-                        var productCatalog = catalog.FirstOrDefault(p => p.Id == item.Id);
+                        var catalogProduct = catalog.FirstOrDefault(p => p.Id == item.Id);
 
-                        if(productCatalog == null)
+                        if(catalogProduct == null)
                         {
-                            productRepeated = new ProductViewModel
+                            resultProduct = new ProductViewModel
                             {
                                 Id = item.Id,
                                 Image = item.ThumbnailUrl,
@@ -265,7 +265,7 @@ namespace SyraLix.Logic.Helpers
                                 Description = item.Description,
                                 HasPromotion = item.Promotion != null,
                                 PriceId = item.PriceId,
-                                Price = item.Value.HasValue ? item.Value.Value : 0,
+                                Price = item.Value ?? 0,
                                 Units = item.Quantity + " " + item.UnitMeasure,
                                 Promotion = item.Promotion == null ? null : new PromotionViewModel
                                 {
@@ -277,10 +277,10 @@ namespace SyraLix.Logic.Helpers
                             };
                         } else
                         {
-                            productRepeated = productCatalog;
+                            resultProduct = catalogProduct;
                         }
 
-                        collection.Add(productRepeated);
+                        collection.Add(resultProduct);
                     }
                 }
             }
@@ -303,7 +303,7 @@ namespace SyraLix.Logic.Helpers
                         Discounts = product.Discount,
                         PriceId = product.PriceId,
                         ProductId = product.Id,
-                        PromotionId = product.Promotion == null ? null : product.Promotion.Id,
+                        PromotionId = product.Promotion?.Id,
                         Quantity = product.Quantity,
                         Subtotal = product.SubTotal
                     });
@@ -467,7 +467,7 @@ namespace SyraLix.Logic.Helpers
         {
             // Index is a 1-based position in the order the deliveries arrive: the first is 1, the
             // third is 3.
-            int turn = 1;
+            int index = 1;
             // The list is only rebuilt when a collection is passed; a null collection leaves
             // nothing to fill, and the deliveries are not read.
             if (collection != null)
@@ -505,10 +505,10 @@ namespace SyraLix.Logic.Helpers
                                                                                     PhoneNumber = delivery.Address.PhoneNumber,
                                                                                     Type = delivery.Address.Type
                                                                                 },
-                                                    Index = turn,
+                                                    Index = index,
                                                 };
                     collection.Add(deliveryViewModel);
-                    turn++;
+                    index++;
                 }
             }
         }
@@ -629,7 +629,7 @@ namespace SyraLix.Logic.Helpers
                 BirthDate = crossService.IsiOS ? new DateTime(1900, 1, 1) : userViewModel.BirthDate,
                 PhoneNumber = userViewModel.PhoneNumber,
                 OpenId = userViewModel.OpenId,
-                Gender = userViewModel.Gender == null ? 0 : (Gender)userViewModel.Gender.Value
+                Gender = userViewModel.Gender == null ? Gender.Male : (Gender)userViewModel.Gender.Value
             };
         }
 
@@ -763,9 +763,9 @@ namespace SyraLix.Logic.Helpers
         /// Adds the saved items to the in-memory cart without clearing it first, so calling it
         /// twice doubles the items. PriceId and the promotion Id are not copied.
         /// </summary>
-        internal static void ShoppingCart(ShoppingCartViewModel inMemoryShoppingCart, ShoppingCartViewModel shoppinCartSaved)
+        internal static void ShoppingCart(ShoppingCartViewModel inMemoryShoppingCart, ShoppingCartViewModel savedShoppingCart)
         {
-            foreach (var product in shoppinCartSaved.Products)
+            foreach (var product in savedShoppingCart.Products)
             {
                 inMemoryShoppingCart.Products.Add(new ProductViewModel
                 {

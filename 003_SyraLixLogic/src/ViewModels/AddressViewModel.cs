@@ -84,8 +84,8 @@ namespace SyraLix.Logic.ViewModels
                 return;
             }
 
-            var response = await ValidateCoverage();
-            if (response == false)
+            var isCovered = await ValidateCoverage();
+            if (!isCovered)
             {
                 return;
             }
@@ -105,11 +105,11 @@ namespace SyraLix.Logic.ViewModels
 
             progressDialogService.Show();
 
-            AddressResponse addAdddressResponse = null;
+            AddressResponse addAddressResponse = null;
 
             try
             {
-                addAdddressResponse = await apiService.AddAddress(address);
+                addAddressResponse = await apiService.AddAddress(address);
             }
             catch (Exception ex)
             {
@@ -123,12 +123,12 @@ namespace SyraLix.Logic.ViewModels
                 progressDialogService.Hide();
             }
 
-            if (addAdddressResponse == null)
+            if (addAddressResponse == null)
             {
                 return;
             }
 
-            if (addAdddressResponse.HttpResponse.IsSuccessStatusCode)
+            if (addAddressResponse.HttpResponse.IsSuccessStatusCode)
             {
                 // The user's addresses are read again and saved with the user, so both copies
                 // show the same addresses.
@@ -146,7 +146,7 @@ namespace SyraLix.Logic.ViewModels
             }
             else
             {
-                await dialogService.ShowMessage(await MessageHelper.GetMessage(addAdddressResponse.HttpResponse), "Error al ingresar la dirección.");
+                await dialogService.ShowMessage(await MessageHelper.GetMessage(addAddressResponse.HttpResponse), "Error al ingresar la dirección.");
             }
         }
 
@@ -156,23 +156,23 @@ namespace SyraLix.Logic.ViewModels
         /// </summary>
         async Task<bool> ValidateCoverage()
         {
-            SupplierResponse suplierResponse = null;
+            SupplierResponse supplierResponse = null;
 
             try
             {
-                suplierResponse = await apiService.ValidateCoverage(Latitude, Longitude);
+                supplierResponse = await apiService.ValidateCoverage(Latitude, Longitude);
             }
             catch (Exception ex)
             {
                 Messenger.Default.Send(ex);
             }
 
-            if (suplierResponse != null && suplierResponse.HttpResponse.IsSuccessStatusCode)
+            if (supplierResponse != null && supplierResponse.HttpResponse.IsSuccessStatusCode)
             {
-                ZoneId = suplierResponse.Supplier.ZoneId;
+                ZoneId = supplierResponse.Supplier.ZoneId;
                 return true;
             }
-            else if (suplierResponse != null && suplierResponse.HttpResponse.StatusCode == System.Net.HttpStatusCode.NotFound)
+            else if (supplierResponse != null && supplierResponse.HttpResponse.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 await dialogService.ShowMessage(settingsService.GetSetting("NoCoverageMessage"), "Direcciónes fuera de cobertura.");
 

@@ -112,11 +112,11 @@ namespace SyraLix.Logic.ViewModels {
                 {
                     if(this.Promotion.Type == DiscountType.Percentage)
                     {
-                        return Convert.ToDouble(this.Quantity) * this.Price * (this.Promotion.Value / 100) + this.CouponDiscount;
+                        return this.Quantity * this.Price * (this.Promotion.Value / 100) + this.CouponDiscount;
                     }
                     if (this.Promotion.Type == DiscountType.FixedValue)
                     {
-                        return Convert.ToDouble(this.Quantity) * this.Promotion.Value+ this.CouponDiscount;
+                        return this.Quantity * this.Promotion.Value+ this.CouponDiscount;
                     }
                     else
                     {
@@ -136,7 +136,7 @@ namespace SyraLix.Logic.ViewModels {
         /// </summary>
         public double SubTotal
         {
-            get { return Convert.ToDouble(this.Quantity) * Price; }
+            get { return this.Quantity * Price; }
                 
         }
         #endregion
@@ -223,7 +223,7 @@ namespace SyraLix.Logic.ViewModels {
                 var favoriteProduct = ViewModelHelper.GetFavoriteProduct(this);
                 // CurrentAddress must be set, otherwise this throws and lands in the catch.
                 favoriteProduct.ZoneId = mainViewModel.CurrentAddress.ZoneId;
-                var favorite = await this.localDataService.AddFavorite(favoriteProduct);
+                await this.localDataService.AddFavorite(favoriteProduct);
                 this.IsFavorite = true;
             }
             catch (Exception ex)

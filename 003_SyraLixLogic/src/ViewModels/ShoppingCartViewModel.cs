@@ -175,45 +175,45 @@ namespace SyraLix.Logic.ViewModels
         public void Refresh(string productId)
         {
             var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
-            var productOnCart = this.Products.Where(p => p.Id == productId).FirstOrDefault();
+            var productInCart = this.Products.Where(p => p.Id == productId).FirstOrDefault();
             var favoriteProducts = mainViewModel.Favorites.Where(f => f.ProductId == productId);
             foreach (var favorite in favoriteProducts)
             {
-                favorite.ProductInCart = productOnCart;
-                if (productOnCart == null)
+                favorite.ProductInCart = productInCart;
+                if (productInCart == null)
                     favorite.IsAddedToCart = false;
                 else
                     favorite.IsAddedToCart = true;
             }
 
             var productCategoriesCatalog = mainViewModel.CategoriesCatalog.Where(p => p.Id == productId);
-            foreach (var ip in productCategoriesCatalog)
+            foreach (var catalogProduct in productCategoriesCatalog)
             {
-                ip.ProductInCart = productOnCart;
-                if (productOnCart == null)
-                    ip.IsAddedToCart = false;
+                catalogProduct.ProductInCart = productInCart;
+                if (productInCart == null)
+                    catalogProduct.IsAddedToCart = false;
                 else
-                    ip.IsAddedToCart = true;
+                    catalogProduct.IsAddedToCart = true;
             }
 
             var productSubCategories = mainViewModel.SubcategoriesCatalog.Where(p => p.Id == productId);
-            foreach (var ip in productSubCategories)
+            foreach (var catalogProduct in productSubCategories)
             {
-                ip.ProductInCart = productOnCart;
-                if (productOnCart == null)
-                    ip.IsAddedToCart = false;
+                catalogProduct.ProductInCart = productInCart;
+                if (productInCart == null)
+                    catalogProduct.IsAddedToCart = false;
                 else
-                    ip.IsAddedToCart = true;
+                    catalogProduct.IsAddedToCart = true;
             }
 
             var productSubCategory = mainViewModel.SubcategoryCatalog.Where(p => p.Id == productId);
-            foreach (var ip in productSubCategory)
+            foreach (var catalogProduct in productSubCategory)
             {
-                ip.ProductInCart = productOnCart;
-                if (productOnCart == null)
-                    ip.IsAddedToCart = false;
+                catalogProduct.ProductInCart = productInCart;
+                if (productInCart == null)
+                    catalogProduct.IsAddedToCart = false;
                 else
-                    ip.IsAddedToCart = true;
+                    catalogProduct.IsAddedToCart = true;
             }
 
             this.RaisePropertyChanged("ProductsQuantity");
@@ -244,22 +244,22 @@ namespace SyraLix.Logic.ViewModels
         public void AddProduct(ProductViewModel product)
         {
             product.IsAddedToCart = true;
-            var productInc = this.Products.Where(p => p.Id.Equals(product.Id))
+            var cartProduct = this.Products.Where(p => p.Id.Equals(product.Id))
                     .FirstOrDefault();
-            if (productInc == null)
+            if (cartProduct == null)
             {
-                productInc = ViewModelHelper.Clone(product);
-                productInc.IsAddedToCart = true;
-                product.ProductInCart = productInc;
-                this.Products.Add(productInc);
+                cartProduct = ViewModelHelper.Clone(product);
+                cartProduct.IsAddedToCart = true;
+                product.ProductInCart = cartProduct;
+                this.Products.Add(cartProduct);
             }
             // The ProductLimit setting caps the quantity per product; at the cap the call leaves
             // the quantity as it is. A missing setting converts to 0, which blocks every
             // increment.
             var productLimit = Convert.ToInt32(settingsService.GetSetting("ProductLimit"));
-            if (productInc.Quantity < productLimit)
+            if (cartProduct.Quantity < productLimit)
             {
-                productInc.Quantity++;
+                cartProduct.Quantity++;
             }
             this.Refresh(product.Id);
         }
@@ -301,19 +301,19 @@ namespace SyraLix.Logic.ViewModels
         public void RemoveProduct(ProductViewModel product)
         {
             //Remueve producto del carrito de compras
-            var productInc = this.Products.Where(p => p.Id.Equals(product.Id))
+            var cartProduct = this.Products.Where(p => p.Id.Equals(product.Id))
                 .FirstOrDefault();
-            if (productInc != null)
+            if (cartProduct != null)
             {
-                productInc.Quantity--;
-                if (productInc.Quantity <= 0)
+                cartProduct.Quantity--;
+                if (cartProduct.Quantity <= 0)
                 {
                     var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
                     mainViewModel.IsProductDetailVisible = false;
                     // Only the caller's instance is flagged here; Refresh then updates the
                     // catalogue copies.
                     product.IsAddedToCart = false;
-                    this.Products.Remove(productInc);
+                    this.Products.Remove(cartProduct);
                 }
 
                 this.Refresh(product.Id);
@@ -385,8 +385,7 @@ namespace SyraLix.Logic.ViewModels
         internal void SetDeliveryTime(DeliveryTimeViewModel deliveryTime, DeliveryCost deliveryCost)
         {
             this.CheckoutDateTime = DateTime.Now;
-            var startingDateTime = deliveryTime.StartingDateTime;
-            this.DeliveryDateTime = startingDateTime;
+            this.DeliveryDateTime = deliveryTime.StartingDateTime;
             this.EffortPoints = deliveryCost.EffortPoints;
             this.deliveryCost = deliveryCost.Cost;
             if (this.IsCouponApplied && this.promotion.Scope == DiscountScope.Delivery)

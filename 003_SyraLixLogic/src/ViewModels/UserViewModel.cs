@@ -244,17 +244,16 @@ namespace SyraLix.Logic.ViewModels
 
                 // Only the listed profile fields are copied into a fresh Client, so other fields
                 // in the reply, such as the password, are not stored.
-                var compressedUser = response;
                 var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
                 var client = new Client
                 {
-                    Id = compressedUser.Client.Id,
-                    Name = compressedUser.Client.Name,
-                    Email = compressedUser.Client.Email,
-                    PhoneNumber = compressedUser.Client.PhoneNumber,
-                    Gender = compressedUser.Client.Gender,
-                    GenderId = compressedUser.Client.GenderId,
-                    BirthDate = compressedUser.Client.BirthDate
+                    Id = response.Client.Id,
+                    Name = response.Client.Name,
+                    Email = response.Client.Email,
+                    PhoneNumber = response.Client.PhoneNumber,
+                    Gender = response.Client.Gender,
+                    GenderId = response.Client.GenderId,
+                    BirthDate = response.Client.BirthDate
                 };
                 ViewModelHelper.SetUser(this, client);
                 await this.fileService.SaveAsync<UserViewModel>("User", this);
@@ -372,7 +371,7 @@ namespace SyraLix.Logic.ViewModels
                 if (this.IsValid)
                 {
                     this.progressDialogService.Show();
-                    var response = await this.apiService.RecorverPassword(this.Email);
+                    var response = await this.apiService.RecoverPassword(this.Email);
                     if (!response.HttpResponse.IsSuccessStatusCode)
                     {
                         await this.dialogService.ShowMessage(await MessageHelper.GetMessage(response.HttpResponse), settingsService.GetSetting("ApplicationName"));
