@@ -45,8 +45,7 @@ namespace SyraLix.Cross.Controls
 
         private static void OnItemTemplatePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            RatingControl control = bindable as RatingControl;
-            UpdateValue(control);
+            UpdateValue((RatingControl)bindable);
         }
 
         public DataTemplate RemainingItemTemplate
@@ -57,8 +56,7 @@ namespace SyraLix.Cross.Controls
 
         private static void OnRemainingItemTemplatePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            RatingControl control = bindable as RatingControl;
-            UpdateValue(control);
+            UpdateValue((RatingControl)bindable);
         }
 
         public int Total
@@ -75,8 +73,7 @@ namespace SyraLix.Cross.Controls
 
         private static void OnValuePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            RatingControl control = bindable as RatingControl;
-            UpdateValue(control);
+            UpdateValue((RatingControl)bindable);
         }
 
         public bool ReadOnly

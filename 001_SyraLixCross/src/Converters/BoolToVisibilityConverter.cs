@@ -16,10 +16,10 @@ namespace SyraLix.Cross.Converters
             // inversion.
             if (System.Convert.ToBoolean(parameter))
             {
-                return System.Convert.ToBoolean(value) ? false : true;
+                return !System.Convert.ToBoolean(value);
             }
 
-            return System.Convert.ToBoolean(value) ? true : false;
+            return System.Convert.ToBoolean(value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -41,7 +41,7 @@ namespace SyraLix.Cross.Converters
                     return subCategoryList;
                 case "ProductsByCategory":
                     var products = value as ObservableCollection<ProductViewModel>;
-                    var productEnum = new List<KeyedList<CategoryViewModel, ProductViewModel>>();
+                    var productList = new List<KeyedList<CategoryViewModel, ProductViewModel>>();
 
                     // Same ordering and grouping rule as subcategories, keyed by category Id and
                     // headed by the first matching Category.
@@ -50,18 +50,18 @@ namespace SyraLix.Cross.Converters
                     {
                         CategoryViewModel category = products.Where(a => a.Category.Id == item.Key).Select(a => a.Category).FirstOrDefault();
                         List<ProductViewModel> productsList = products.Where(a => a.Category.Id == item.Key).ToList();
-                        productEnum.Add(new KeyedList<CategoryViewModel, ProductViewModel>(category, productsList));
+                        productList.Add(new KeyedList<CategoryViewModel, ProductViewModel>(category, productsList));
                     }
 
-                    return productEnum;
+                    return productList;
                 case "Notifications":
                     var notifications = value as ObservableCollection<NotificationViewModel>;
                     var listNotifications = new List<KeyedList<DateTime, NotificationViewModel>>();
 
                     // Newest day first; items inside a day are refiltered from the unsorted
                     // source, so they keep source order, not time order.
-                    var groupedNotifationList = notifications.OrderByDescending(i => i.StartingDate).GroupBy(i => i.StartingDate.Date, i => i);
-                    foreach (var item in groupedNotifationList)
+                    var groupedNotificationList = notifications.OrderByDescending(i => i.StartingDate).GroupBy(i => i.StartingDate.Date, i => i);
+                    foreach (var item in groupedNotificationList)
                     {
                         // Comparing by Date means 09:00 and 18:30 on one day fall in the same
                         // group.

@@ -15,9 +15,9 @@ namespace SyraLix.Cross.Converters
             // empty.
             bool isInverse = System.Convert.ToBoolean(parameter);
             if (isInverse)
-                return System.Convert.ToInt32(value) > 0 ? false : true;
+                return System.Convert.ToInt32(value) <= 0;
 
-            return System.Convert.ToInt32(value) > 0 ? true : false;
+            return System.Convert.ToInt32(value) > 0;
         }
         
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

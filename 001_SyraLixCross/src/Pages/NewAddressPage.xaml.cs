@@ -38,7 +38,7 @@ namespace SyraLix.Cross.Pages
                 ZoomDistance = 0.3
             };
             // Tapping the map moves the pin and overwrites the selected address coordinates.
-            this.map.Tap += this.MainPage_Tap;
+            this.map.Tap += this.Map_Tap;
             this.stack.Children.Insert(0, this.map);
             this.StreetTypePicker.ItemsSource = StreetTypes;
         }
@@ -61,7 +61,7 @@ namespace SyraLix.Cross.Pages
             this.StreetTypePicker.SelectedItem = address.StreetType;
             // Subscribed on every appearance and removed in OnDisappearing, so the handler is
             // attached at most once while the page is visible.
-            App.Locator.Main.PropertyChanged += this.MainPage_PropertyChanged;
+            App.Locator.Main.PropertyChanged += this.Main_PropertyChanged;
         }
         private void SetCurrentLocation()
         {
@@ -74,10 +74,10 @@ namespace SyraLix.Cross.Pages
         {
             base.OnDisappearing();
 
-            App.Locator.Main.PropertyChanged -= this.MainPage_PropertyChanged;
+            App.Locator.Main.PropertyChanged -= this.Main_PropertyChanged;
         }
 
-        private void MainPage_PropertyChanged(
+        private void Main_PropertyChanged(
            object sender,
            System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -89,7 +89,7 @@ namespace SyraLix.Cross.Pages
             }
         }
         
-        private void MainPage_Tap(object sender, TapEventArgs e)
+        private void Map_Tap(object sender, TapEventArgs e)
         {
             this.SetAddressLocation(e.Position);
         }

@@ -11,8 +11,7 @@ namespace SyraLix.Cross.Selectors
         /// </summary>
         public override object GetProperty(object bindingContext)
         {
-            var ob = (ProductViewModel)bindingContext;
-            return ob.Category;
+            return ((ProductViewModel)bindingContext).Category;
         }
     }
 }

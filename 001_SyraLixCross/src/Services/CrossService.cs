@@ -32,7 +32,7 @@ namespace SyraLix.Cross.Services
             // passed to the platform.
             if (Uri.TryCreate(url, UriKind.Absolute, out uri))
             {
-                Device.OpenUri(new Uri(url));
+                Device.OpenUri(uri);
             }
             else
             {

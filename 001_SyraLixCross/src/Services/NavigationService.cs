@@ -188,12 +188,12 @@ namespace SyraLix.Cross.Services
 
         private void SelectMenuItem(string pageKey)
         {
-            var context = ServiceLocator.Current.GetInstance<MainViewModel>();
-            var menuItem = context.MenuItems.Where(m => m.PageKey.Equals(pageKey)).FirstOrDefault();
+            var mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
+            var menuItem = mainViewModel.MenuItems.Where(m => m.PageKey.Equals(pageKey)).FirstOrDefault();
             // Returning before clearing keeps the current highlight when the key has no menu
             // entry.
             if (menuItem == null) return;
-            foreach (var item in context.MenuItems)
+            foreach (var item in mainViewModel.MenuItems)
             {
                 item.IsSelected = false;
             }
@@ -261,9 +261,9 @@ namespace SyraLix.Cross.Services
             App.Navigator.BarTextColor = (Color)Application.Current.Resources["HeaderFontColor"];
         }
 
-        public async Task Sleep(int miliseconds)
+        public async Task Sleep(int milliseconds)
         {
-            await Task.Delay(miliseconds);
+            await Task.Delay(milliseconds);
         }
     }
 }

@@ -29,9 +29,9 @@ namespace SyraLix.Logic.Contracts
         /// <summary>
         /// Sleeps for the specified time.
         /// </summary>
-        /// <param name="miliseconds">The miliseconds.</param>
+        /// <param name="milliseconds">The milliseconds to wait.</param>
         /// <returns></returns>
-        Task Sleep(int miliseconds);
+        Task Sleep(int milliseconds);
 
         /// <summary>
         /// Gets a value indicating whether [back is disabled].
