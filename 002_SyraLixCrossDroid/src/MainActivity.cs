@@ -48,7 +48,7 @@ namespace SyraLix.Cross.Droid
                 Gcm.Client.GcmClient.CheckManifest(this);
                 Android.Util.Log.Info("MainActivity", "Registering...");
 
-                Gcm.Client.GcmClient.Register(this, new string[] { "YOUR_GCM_SENDER_ID" });
+                Gcm.Client.GcmClient.Register(this, Forum.Cross.Droid.Services.PushHandlerBroadcastReceiver.SENDER_IDS);
             }
             catch (Exception)
             {

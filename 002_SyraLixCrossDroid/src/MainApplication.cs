@@ -13,8 +13,8 @@ namespace SyraLix.Cross.Droid
         /// Xamarin.Android needs this constructor to create the managed peer for the Java
         /// application object.
         /// </summary>
-        public MainApplication(IntPtr handle, JniHandleOwnership transer)
-          :base(handle, transer)
+        public MainApplication(IntPtr handle, JniHandleOwnership transfer)
+          :base(handle, transfer)
         {
         }
 

@@ -423,9 +423,3 @@ namespace Android.Support.V4.App
         }
     }
 }
-
-namespace Android.Support.V4.Content
-{
-    /// <summary>Present only because the head imports the namespace.</summary>
-    public static class ContextCompat { }
-}

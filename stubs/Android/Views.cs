@@ -309,9 +309,3 @@ namespace Android.Graphics
         }
     }
 }
-
-namespace Android.Graphics.Drawables.Shapes
-{
-    /// <summary>Present only because the head imports the namespace.</summary>
-    public class OvalShape { }
-}

@@ -20,20 +20,18 @@ namespace SyraLix.Cross.Droid.Controls
 
             if (this.Element != null && this.Control != null)
             {
-                var BaseElement = (ExtendedButton)this.Element;
+                var extendedButton = (ExtendedButton)this.Element;
 
                 // Padding is in device-independent units. Density converts it to pixels, and +0.5
                 // rounds: 10 at density 1.5 gives 15.5, truncated to 15.
                 float logicalDensity = Forms.Context.Resources.DisplayMetrics.Density;
 
-                int right = (int)(logicalDensity * Convert.ToInt32(BaseElement.Padding.Left) + 0.5f);
-                int top = (int)(logicalDensity * Convert.ToInt32(BaseElement.Padding.Top) + 0.5f);
-                int left = (int)(logicalDensity * Convert.ToInt32(BaseElement.Padding.Right) + 0.5f);
-                int bottom = (int)(logicalDensity * Convert.ToInt32(BaseElement.Padding.Bottom) + 0.5f);
+                int left = (int)(logicalDensity * Convert.ToInt32(extendedButton.Padding.Left) + 0.5f);
+                int top = (int)(logicalDensity * Convert.ToInt32(extendedButton.Padding.Top) + 0.5f);
+                int right = (int)(logicalDensity * Convert.ToInt32(extendedButton.Padding.Right) + 0.5f);
+                int bottom = (int)(logicalDensity * Convert.ToInt32(extendedButton.Padding.Bottom) + 0.5f);
 
-                // SetPadding takes left, top, right, bottom, so the first value is the one
-                // computed from Padding.Left.
-                this.Control.SetPadding(right, top, left, bottom);
+                this.Control.SetPadding(left, top, right, bottom);
             }
         }
     }

@@ -32,9 +32,9 @@ namespace SyraLix.Cross.Droid.Controls
 
         private void SetImageUrl(bool start)
         {
-            var newImage = (ExtendedImage)Element;
+            var extendedImage = (ExtendedImage)Element;
 
-            if (newImage != null && Control != null && !string.IsNullOrEmpty(newImage.ImageUrl))
+            if (extendedImage != null && Control != null && !string.IsNullOrEmpty(extendedImage.ImageUrl))
             {
                 if (start || _imageLoader == null)
                 {
@@ -43,7 +43,7 @@ namespace SyraLix.Cross.Droid.Controls
                 // A null loader or an empty URL leaves the current image as it is.
                 if (_imageLoader != null)
                 {
-                    _imageLoader.DisplayImage(newImage.ImageUrl, Control, -1);
+                    _imageLoader.DisplayImage(extendedImage.ImageUrl, Control, -1);
                 }
             }
         }
@@ -52,14 +52,14 @@ namespace SyraLix.Cross.Droid.Controls
         {
             if (this.Element != null && this.Control != null)
             {
-                var baseElement = (ExtendedImage)this.Element;
+                var extendedImage = (ExtendedImage)this.Element;
 
                 // Color.Default applies no filter and leaves any filter set earlier on the
                 // control.
-                if (baseElement.ImageColor != Xamarin.Forms.Color.Default)
+                if (extendedImage.ImageColor != Xamarin.Forms.Color.Default)
                 {
                     // SrcAtop tints only the image's opaque pixels.
-                    this.Control.SetColorFilter(baseElement.ImageColor.ToAndroid(), PorterDuff.Mode.SrcAtop);
+                    this.Control.SetColorFilter(extendedImage.ImageColor.ToAndroid(), PorterDuff.Mode.SrcAtop);
                 }
             }
         }

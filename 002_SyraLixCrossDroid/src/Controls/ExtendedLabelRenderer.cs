@@ -4,7 +4,6 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using Android.Graphics;
 using Android.Content;
-using Android.Support.V4.Content;
 using Android.Widget;
 
 [assembly: ExportRenderer(typeof(Label), typeof(SyraLix.Cross.Droid.Controls.ExtendedLabelRenderer))]

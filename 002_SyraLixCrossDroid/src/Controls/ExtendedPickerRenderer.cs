@@ -24,7 +24,6 @@ namespace SyraLix.Cross.Droid.Controls
 
             if (Element != null)
             {
-                var extendedPicker = (ExtendedPicker)Element;
                 var spinner = new Android.Widget.Spinner(this.Context);
 
                 // The Spinner also reports its starting position after layout, so with items

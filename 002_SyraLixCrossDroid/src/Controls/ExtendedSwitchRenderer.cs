@@ -16,20 +16,20 @@ namespace SyraLix.Cross.Droid.Controls
         {
             base.OnElementChanged(e);
 
-            var baseElement = (ExtendedSwitch)Element;
+            var extendedSwitch = (ExtendedSwitch)Element;
 
-            if (baseElement != null && Control != null)
+            if (extendedSwitch != null && Control != null)
             {
                 // Null or empty texts keep the native defaults. Both texts are read only when the
                 // element attaches, not on later changes.
-                if (!string.IsNullOrEmpty(baseElement.TextOff))
+                if (!string.IsNullOrEmpty(extendedSwitch.TextOff))
                 {
-                    this.Control.TextOff = baseElement.TextOff;
+                    this.Control.TextOff = extendedSwitch.TextOff;
 
                 }
-                if (!string.IsNullOrEmpty(baseElement.TextOn))
+                if (!string.IsNullOrEmpty(extendedSwitch.TextOn))
                 {
-                    this.Control.TextOn = baseElement.TextOn;
+                    this.Control.TextOn = extendedSwitch.TextOn;
                 }
             }
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using Android.Graphics.Drawables.Shapes;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -48,7 +47,7 @@ namespace SyraLix.Cross.Droid.Controls
             {
                 // Below API 21 the view is drawn in software so that Canvas.ClipPath takes effect.
                 // This is set only on first attach.
-                if ((int)Android.OS.Build.VERSION.SdkInt < 21) // Lollipop
+                if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
                 {
                     SetLayerType(LayerType.Software, null);
                 }
@@ -86,7 +85,7 @@ namespace SyraLix.Cross.Droid.Controls
 
                 //Create path to clip
                 var path = new Path();
-                path.AddCircle((float)(Width / 2), (float)(Height / 2), (float)radius, Path.Direction.Ccw);
+                path.AddCircle(Width / 2, Height / 2, radius, Path.Direction.Ccw);
                 // Save and Restore limit the circular clip to the child image.
                 canvas.Save();
                 canvas.ClipPath(path);
@@ -100,13 +99,13 @@ namespace SyraLix.Cross.Droid.Controls
                 path = new Path();
                 // The border is drawn after Restore, so the circle does not clip it. It is centred
                 // on the clip edge.
-                path.AddCircle((float)(Width / 2), (float)(Height / 2), (float)radius, Path.Direction.Ccw);
+                path.AddCircle(Width / 2, Height / 2, radius, Path.Direction.Ccw);
 
                 var paint = new Paint();
                 paint.AntiAlias = true;
-                paint.StrokeWidth = ((SyraLix.Cross.Controls.CircleImage)Element).BorderThickness;
+                paint.StrokeWidth = ((CircleImage)Element).BorderThickness;
                 paint.SetStyle(Paint.Style.Stroke);
-                paint.Color = ((SyraLix.Cross.Controls.CircleImage)Element).BorderColor.ToAndroid();
+                paint.Color = ((CircleImage)Element).BorderColor.ToAndroid();
 
                 canvas.DrawPath(path, paint);
                 // Paint and path wrap native objects and are released right after drawing.

@@ -20,7 +20,7 @@ namespace SyraLix.Cross.Droid.Controls
             // this view's only child.
             fastCell.PrepareCell();
 
-            var renderer = Xamarin.Forms.Platform.Android.Platform.CreateRenderer(((ViewCell)fastCell).View);
+            var renderer = Xamarin.Forms.Platform.Android.Platform.CreateRenderer(fastCell.View);
             AddView(renderer.ViewGroup);
         }
 
@@ -48,7 +48,7 @@ namespace SyraLix.Cross.Droid.Controls
             {
                 // Only cell views based on Layout are laid out here; other views are left as they
                 // are.
-                var child = ((ViewCell)FastCell).View as Layout<Xamarin.Forms.View>;
+                var child = FastCell.View as Layout<Xamarin.Forms.View>;
 
                 if (child != null)
                 {

@@ -99,7 +99,7 @@ namespace SyraLix.Cross.Droid.Services
         {
             // API level 21 replaced RemoveAllCookie with RemoveAllCookies, which takes a callback;
             // passing null means no one is told when it finishes.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 CookieManager.Instance.RemoveAllCookies(null);
             }

@@ -56,8 +56,7 @@ namespace SyraLix.Cross.Droid.Services
                         }
                         else
                         {
-                            TResponse response = JsonConvert.DeserializeObject<TResponse>(jsonPlainText);
-                            return response;
+                            return JsonConvert.DeserializeObject<TResponse>(jsonPlainText);
                         }
                     }
                     else
@@ -129,7 +128,7 @@ namespace SyraLix.Cross.Droid.Services
         {
             // Empty segments from leading, trailing or doubled slashes are skipped below, so
             // "/a//b/" creates a then a/b.
-            List<string> folders = path.Split('/').ToList<string>();
+            List<string> folders = path.Split('/').ToList();
 
             var documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             documentsPath = System.IO.Path.Combine(documentsPath, contentFolder);
@@ -143,10 +142,10 @@ namespace SyraLix.Cross.Droid.Services
             {
                 if (folder != string.Empty)
                 {
-                    string temp = System.IO.Path.Combine(documentsPath, folder);
-                    if (!Directory.Exists(temp))
+                    string folderPath = System.IO.Path.Combine(documentsPath, folder);
+                    if (!Directory.Exists(folderPath))
                     {
-                        Directory.CreateDirectory(temp);
+                        Directory.CreateDirectory(folderPath);
                     }
 
                     // Each segment nests inside the previous one, building the full directory
@@ -155,18 +154,18 @@ namespace SyraLix.Cross.Droid.Services
                 }
             }
 
-            String pathFile = System.IO.Path.Combine(documentsPath, fileName);
+            string filePath = System.IO.Path.Combine(documentsPath, fileName);
 
 
-            File.WriteAllBytes(pathFile, byteArray);
+            File.WriteAllBytes(filePath, byteArray);
 
         }
 
         public void SaveFileTemporal(byte[] byteArray, string fileName)
         {
-            var temporalPath = System.IO.Path.GetTempPath();
+            var tempPath = System.IO.Path.GetTempPath();
 
-            var filePath = System.IO.Path.Combine(temporalPath, fileName);
+            var filePath = System.IO.Path.Combine(tempPath, fileName);
 
             // Nothing is written when the name is empty or when a directory of that name already
             // exists; an existing file is overwritten.
@@ -187,11 +186,9 @@ namespace SyraLix.Cross.Droid.Services
 
                     var filePath = System.IO.Path.Combine(documentsPath, fileName);
 
-                    byte[] fileByteArray = null;
                     if (System.IO.File.Exists(filePath))
                     {
-                        fileByteArray = System.IO.File.ReadAllBytes(filePath);
-                        return fileByteArray;
+                        return System.IO.File.ReadAllBytes(filePath);
                     }
                     else
                     {
@@ -207,7 +204,7 @@ namespace SyraLix.Cross.Droid.Services
 
         }
 
-        public String GetPersonalPath(string contentFolder)
+        public string GetPersonalPath(string contentFolder)
         {
             var documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             // The trailing slash lets callers append a file name directly.
@@ -234,18 +231,18 @@ namespace SyraLix.Cross.Droid.Services
 
         }
 
-        public void DeleteCache(string nameFile)
+        public void DeleteCache(string fileName)
         {
 
-            var _cachesPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            var documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
 
-            var filesInCache = Directory.EnumerateFiles(_cachesPath);
+            var filesInCache = Directory.EnumerateFiles(documentsPath);
 
             foreach (string filePath in filesInCache)
             {
                 // Matching is a substring test on the full path, so any file whose path contains
-                // nameFile is deleted, not only exact names.
-                if (filePath.Contains(nameFile))
+                // fileName is deleted, not only exact names.
+                if (filePath.Contains(fileName))
                 {
                     System.IO.File.Delete(filePath);
                 }
@@ -281,7 +278,7 @@ namespace SyraLix.Cross.Droid.Services
 
         }
 
-        public string Decompress(String compressedText)
+        public string Decompress(string compressedText)
         {
             // Throws FormatException on invalid Base64 input; a buffer shorter than 4 bytes throws
             // in the length read below.

@@ -29,7 +29,7 @@ namespace SyraLix.Logic.Contracts
 
         string GetPersonalPath(string contentFolder);
 
-        void DeleteCache(string nameFile);
+        void DeleteCache(string fileName);
 
         /// <summary>
         /// Logout calls this with no folder and relies on it to clear the saved session.

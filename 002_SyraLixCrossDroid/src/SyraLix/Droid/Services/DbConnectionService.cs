@@ -24,15 +24,13 @@ namespace SyraLix.Droid.Services
         public SQLiteConnectionWithLock GetConnection()
         {
             var sqliteFilename = "SQLite.db3";
-            string documentsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-            var path = Path.Combine(documentsPath, sqliteFilename);
+            string appDataPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+            var path = Path.Combine(appDataPath, sqliteFilename);
 
             var platform = new SQLitePlatformAndroid();
             // False stores DateTime values as ticks rather than as text.
             var connectionString = new SQLiteConnectionString(path, false);
-            var conn = new SQLiteConnectionWithLock(platform, connectionString);
-            // Return the database connection 
-            return conn;
+            return new SQLiteConnectionWithLock(platform, connectionString);
         }
     }
 }

@@ -11,6 +11,7 @@ using Android.Graphics;
 using SyraLix.Cross;
 using SyraLix.Cross.Droid;
 using SyraLix.Logic.Contracts;
+using SyraLix.Logic.Resources;
 using CommonServiceLocator;
 using Newtonsoft.Json;
 
@@ -31,8 +32,8 @@ namespace Forum.Cross.Droid.Services
         Categories = new string[] { "co.syralix.ui.android.syralix" })]
     public class PushHandlerBroadcastReceiver : GcmBroadcastReceiverBase<NotificationService>{
         // Also used as the log tag and added as a notification hub tag on every registration.
-        public const string TAG = "syralix";
-        public const string Title = "SyraLix";
+        public const string TAG = NotificationConstants.ApplicationTag;
+        public const string Title = NotificationConstants.NotificationsTitle;
 
         private static string ProjectId = "YOUR_GCM_SENDER_ID";
         public static string[] SENDER_IDS = new string[] { ProjectId };
@@ -172,7 +173,7 @@ namespace Forum.Cross.Droid.Services
         private void CreateNotification(string title, string desc)
         {
             //Create notification
-            var notificationIntent = new Intent(this, typeof(SyraLix.Cross.Droid.MainActivity));
+            var notificationIntent = new Intent(this, typeof(MainActivity));
             // ClearTop brings an existing MainActivity to the front instead of stacking a new copy
             // on top.
             notificationIntent.AddFlags(ActivityFlags.ClearTop);
@@ -193,7 +194,7 @@ namespace Forum.Cross.Droid.Services
             builder.SetSound(RingtoneManager.GetDefaultUri(RingtoneType.Notification));
 
             //Get the notification manager
-            var notificationManager = (NotificationManager)GetSystemService(NotificationService);
+            var notificationManager = (NotificationManager)GetSystemService(Context.NotificationService);
 
             //Publish the notification
             const int notificationId = 1;
