@@ -40,7 +40,7 @@ namespace SyraLix.Logic.ViewModels
         /// <summary>
         /// The coupon applied last, so that a delivery discount follows the slot chosen after it.
         /// </summary>
-        Promotion promotion;
+        Promotion appliedCoupon;
         #endregion
         #region Properties
 
@@ -357,7 +357,8 @@ namespace SyraLix.Logic.ViewModels
             //Si no hay productos promocionados entonces este debe estar en cero
             this.RemoveCoupon();
 
-            var promotion = this.promotion = response.Coupon;
+            var promotion = response.Coupon;
+            this.appliedCoupon = promotion;
             var isPercentage = promotion.Type == DiscountType.Percentage;
             switch (promotion.Scope)
             {
@@ -388,7 +389,7 @@ namespace SyraLix.Logic.ViewModels
             this.DeliveryDateTime = deliveryTime.StartingDateTime;
             this.EffortPoints = deliveryCost.EffortPoints;
             this.deliveryCost = deliveryCost.Cost;
-            if (this.IsCouponApplied && this.promotion.Scope == DiscountScope.Delivery)
+            if (this.IsCouponApplied && this.appliedCoupon.Scope == DiscountScope.Delivery)
             {
                 this.ApplyDeliveryDiscount();
             }
@@ -403,8 +404,8 @@ namespace SyraLix.Logic.ViewModels
         /// </summary>
         private void ApplyDeliveryDiscount()
         {
-            var isPercentage = this.promotion.Type == DiscountType.Percentage;
-            this.DeliveryDiscount = Math.Min(isPercentage ? this.deliveryCost * this.promotion.Value / 100 : this.promotion.Value, this.deliveryCost);
+            var isPercentage = this.appliedCoupon.Type == DiscountType.Percentage;
+            this.DeliveryDiscount = Math.Min(isPercentage ? this.deliveryCost * this.appliedCoupon.Value / 100 : this.appliedCoupon.Value, this.deliveryCost);
         }
 
         public ICommand RemoveCouponCommand
